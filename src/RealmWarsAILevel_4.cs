@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Same behaviour as level 1 with the level 4 delay limits.
+/// </summary>
+public class RealmWarsAILevel_4 : RealmWarsAILevel_1
+{
+    public override void Initialize()
+    {
+        base.Initialize();
+        AI_LEVEL = 4;
+        DesignHelper.GetDesignAIReactionSlowLimits(
+            ref _MinReaction, 
+            ref _MaxReaction,
+            ref _MinUpgradeDelay,
+            ref _MaxUpgradeDelay, 
+            AI_LEVEL);
+    }
+}

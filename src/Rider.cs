@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Orc unit with the base behaviour.
+/// </summary>
+public class Rider : ServerSoldier
+{
+
+    public Rider() : base()
+    { }
+
+    /// <summary>
+    /// Initialize server soldier and object
+    /// </summary>
+    /// <param name="soldierData"></param>
+    /// <param name="teamController"></param>
+    /// <param name="layerTeam"></param>
+    public override void Initialize(Ser_Soldier soldierData, ServerTeamSoldier teamController, int layerTeam)
+    {
+        base.Initialize(soldierData, teamController, layerTeam);
+        Race = SOLDIER_RACE.ORC;
+        JobClass = SOLDIER_CLASS.RIDER;
+    }
+}
