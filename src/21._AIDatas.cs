@@ -1,4 +1,4 @@
-using FrontierAI_P4;
+using static FrontierAI_P4;
 
 // 命令表
 public struct  AIDeployDesign

@@ -13,5 +13,5 @@ public enum AI_SOLDIER_BATTLE_TYPE {       // 種類
 public enum AI_SOLDIER_BATTLE_ATTACK_TYPE       // 攻撃タイプ
 {
     MELEE,              // 近接
-    RANGER,             // 遠距離支援
+    RANGE,             // 遠距離支援
 }

@@ -95,7 +95,7 @@ public class MenuTestWinLoseDebug : PineGameObject
 
         bool isLevelUp = PlayerData.Instance.IncreasePlayerXP(numberOfBrickDestroyed);
         bool isClanLevelUp = PlayerData.Instance.IncreaseClanXP (0);
-        PlayerData.Instance.AddBonusAfterBattle (winningGold: winningGold, trophyBonus: trophyBonus);
+        PlayerData.Instance.AddBonusAfterBattle (money: winningGold, trophyXP: trophyBonus);
 
         if (isLevelUp == true)
         {
@@ -105,7 +105,7 @@ public class MenuTestWinLoseDebug : PineGameObject
 
             // Its return value is ignored, so a level gained from bonus XP pays no further bonus.
             PlayerData.Instance.IncreasePlayerXP(bonusXP);
-            PlayerData.Instance.AddBonusAfterBattle (winningGold: bonusMoney, trophyBonus: 0);
+            PlayerData.Instance.AddBonusAfterBattle (money: bonusMoney, trophyXP: 0);
 
             // Removing from the end keeps RemoveAt from shifting the remaining slots.
             while ( MenuController.Instance.MenuGUI
@@ -163,7 +163,7 @@ public class MenuTestWinLoseDebug : PineGameObject
         }
 
         // Runs after every battle, with or without a level-up.
-        MenuController.Instance.MenuGUI.TopGUIPanel_GC.RefreshMenuTopPanelInfo(player: PlayerData.Instance);
+        MenuController.Instance.MenuGUI.TopGUIPanel_GC.RefreshMenuTopPanelInfo(playerData: PlayerData.Instance);
     }
 
     /// <summary>
@@ -184,7 +184,7 @@ public class MenuTestWinLoseDebug : PineGameObject
         PlayerData.Instance.LoadPlayerData ();
         PlayerData.Instance.InitializePlayerDeckData();
 
-        MenuController.Instance.MenuGUI.TopGUIPanel_GC.RefreshMenuTopPanelInfo(player: PlayerData.Instance);
+        MenuController.Instance.MenuGUI.TopGUIPanel_GC.RefreshMenuTopPanelInfo(playerData: PlayerData.Instance);
 
         while ( MenuController.Instance.MenuGUI
                                 .GetTabCardEquipment()

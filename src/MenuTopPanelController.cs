@@ -44,7 +44,7 @@ public class MenuTopPanelController : PineGameObject
         MoneyTxt.text = playerData.PlayerDataFile.Money.ToString();
         TrophyTxt.text = playerData.PlayerDataFile.TrophyEXP.ToString();
         // Shows unlocked kinds over the fixed total, e.g. 7 of 20 reads "7/20".
-        TotalCardTxt.text = "" + playerData.UnlockSoldierKinds.Count + "/" + PROJECT.Common.ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS.Length;
+        TotalCardTxt.text = "" + playerData.UnlockSoldierKinds.Count + "/" + ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS.Length;
         // Cached so the XP counting coroutine fills the bar against the current level's maximum.
         _NextExpToLevelUp = playerData.PlayerDataFile.Design_Data.NextLevelExpPoint;
         UpdateProcessXpImgSize(playerData.PlayerDataFile.LevelXP, playerData.PlayerDataFile.Design_Data.NextLevelExpPoint);
@@ -58,7 +58,7 @@ public class MenuTopPanelController : PineGameObject
         LevelMaxXPTxt.text = playerData.PlayerDataFile.Design_Data.NextLevelExpPoint.ToString();
         MoneyTxt.text = playerData.PlayerDataFile.Money.ToString();
         TrophyTxt.text = playerData.PlayerDataFile.TrophyEXP.ToString();
-        TotalCardTxt.text = "" + playerData.UnlockSoldierKinds.Count + "/" + PROJECT.Common.ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS.Length;
+        TotalCardTxt.text = "" + playerData.UnlockSoldierKinds.Count + "/" + ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS.Length;
         _NextExpToLevelUp = playerData.PlayerDataFile.Design_Data.NextLevelExpPoint;
 		UpdateProcessXpImgSize(playerData.PlayerDataFile.LevelXP, playerData.PlayerDataFile.Design_Data.NextLevelExpPoint);
         ProcessXpEffect.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
@@ -131,7 +131,7 @@ public class MenuTopPanelController : PineGameObject
 		LevelMaxXPTxt.text = playerData.PlayerDataFile.Design_Data.NextLevelExpPoint.ToString();
 		MoneyTxt.text = playerData.PlayerDataFile.Money.ToString();
 		TrophyTxt.text = playerData.PlayerDataFile.TrophyEXP.ToString();
-		TotalCardTxt.text = "" + playerData.UnlockSoldierKinds.Count + "/" + PROJECT.Common.ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS.Length;
+		TotalCardTxt.text = "" + playerData.UnlockSoldierKinds.Count + "/" + ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS.Length;
 	}
 
     #endregion

@@ -96,7 +96,7 @@ public class NetworkServerController : PineGameObject
         }, delay);
     }
 
-    public void SendCommandToServerPipeCommand( COMMAND_ID commandId, object[] parameters )
+    public void SendCommandToServerPipeCommand( COMMAND_ID commandId, params object[] parameters )
     {
         // Send to host
         List<string> parameterStrings = new List<string>();

@@ -106,7 +106,7 @@ public class ReplayBattleController : PineGameObject
        
         if (_StatisticData != null)
         {
-            GUIController.Instance.DisplayStatisticGUI(false, true, true);
+            GUIController.Instance.DisplayStatisticGUI(false, true, true, null);
             Time.timeScale = 1; //recovery time scale from replay, field will recalculate value.
             yield return new WaitForSeconds(05.0f);
         }

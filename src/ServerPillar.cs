@@ -228,7 +228,7 @@ public class ServerPillar : IServerBattleObject
         return -1;
     }
 
-    public void IBattleObjectInjure(int power, Boolean isSolider, SOLDIER_RACE raceSoldier, SOLDIER_CLASS classSoldier, string clientID, int teamID, int soldierID, int pillarID)
+    public void IBattleObjectInjure(int power, Boolean isSolider, SOLDIER_RACE raceSoldier, SOLDIER_CLASS classSoldier, string clientID, int teamID, int soldierID, int pillarID = -1)
     {
         this.Injure(power, isSolider, raceSoldier, classSoldier, clientID, teamID, soldierID, pillarID);
     }

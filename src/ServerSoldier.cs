@@ -1055,7 +1055,7 @@ public class ServerSoldier : IServerBattleObject, CustomPhysics.IPhysicsBody
     public virtual void Reset()
     {
     }
-    public virtual void Injure(int power, bool isSolider, SOLDIER_RACE enemyRaceSoldier, SOLDIER_CLASS enemyClassSoldier, string enemyClientID, int enemyTeamID, int enemySoldierID, int enemyPillarID)
+    public virtual void Injure(int power, bool isSolider, SOLDIER_RACE enemyRaceSoldier, SOLDIER_CLASS enemyClassSoldier, string enemyClientID, int enemyTeamID, int enemySoldierID, int enemyPillarID = -1)
     {
         if (State != SOLDIER_STATE.DEATH)
         {
@@ -1287,7 +1287,7 @@ public class ServerSoldier : IServerBattleObject, CustomPhysics.IPhysicsBody
     }
     #endregion
     #region INTERFACE
-    public void IBattleObjectInjure(int power, bool isSolider, SOLDIER_RACE raceSoldier, SOLDIER_CLASS classSoldier, string clientID, int teamID, int soldierID, int pillarID)
+    public void IBattleObjectInjure(int power, bool isSolider, SOLDIER_RACE raceSoldier, SOLDIER_CLASS classSoldier, string clientID, int teamID, int soldierID, int pillarID = -1)
     {
         Injure(power, isSolider, raceSoldier, classSoldier, clientID, teamID, soldierID, pillarID);
     }

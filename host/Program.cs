@@ -1,0 +1,157 @@
+// The program's start: sets up the engine stand-in (resources, save folder, scenes), loads Splash,
+// then plays the player loop driven by typed commands read from standard input or a script file:
+//   wait <seconds> | frames <n> | press <Type.Method> [args...] | touch <x> <y> | drag <x1> <y1> <x2> <y2>
+//   pointer down|up|click|begindrag|drag|enddrag|drop <ObjectName or Type> [x y]
+//   background <seconds> | screen | log <text> | quit
+// With no command at all it runs --seconds N (default 10) and prints the screen.
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+static class Program
+{
+    static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+    static int Main(string[] args)
+    {
+        string save = Environment.GetEnvironmentVariable("GAME_SAVE_DIR"), script = null;
+        float seconds = 10f;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--save" && i + 1 < args.Length) save = args[++i];
+            else if (args[i] == "--seconds" && i + 1 < args.Length) seconds = float.Parse(args[++i], Inv);
+            else script = args[i];
+        }
+        save ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "cardbattle");
+        Engine.ResourcesRoot = Path.Combine(FindRepo(), "Assets", "Resources");
+        Engine.PersistentDataPath = save;
+        Scenes.Register();
+        Engine.LoadScene(SCENE_NAME.SPLASH);
+
+        TextReader input = script != null ? File.OpenText(script) : Console.In;
+        bool any = false;
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            any = true;
+            if (line == "quit") break;
+            try { Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
+            catch (Exception e) { Console.WriteLine("! " + line + ": " + (e.InnerException ?? e).Message); }
+        }
+        if (!any) { Engine.Run(seconds); Screen(); }
+        return 0;
+    }
+
+    static string FindRepo()
+    {
+        foreach (string start in new[] { AppContext.BaseDirectory, Environment.CurrentDirectory })
+            for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "Game.csproj"))) return d.FullName;
+        return Environment.CurrentDirectory;
+    }
+
+    static float F(string s) => float.Parse(s, Inv);
+
+    static void Run(string[] w)
+    {
+        switch (w[0])
+        {
+            case "wait": Engine.Run(F(w[1])); break;
+            case "frames": for (int i = int.Parse(w[1]); i > 0; i--) Engine.Step(); break;
+            case "press": Press(w[1], w.Skip(2).ToArray()); break;
+            case "touch": Gesture(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[1]), F(w[2])), 0); break;
+            case "drag": Gesture(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4])), 10); break;
+            case "pointer":
+                GameObject target = FindTarget(w[2]) ?? throw new ArgumentException("no active object or component " + w[2]);
+                Vector2 at = w.Length > 4 ? new Vector2(F(w[3]), F(w[4])) : (Vector2)target.transform.position;
+                if (!Engine.Pointer(target, w[1], at)) Console.WriteLine("! no " + w[1] + " handler on " + w[2]);
+                break;
+            case "background":
+                // The app is suspended: no frames run while the clock moves on.
+                Engine.SetPaused(true);
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(F(w[1])));
+                Engine.SetPaused(false);
+                break;
+            case "screen": Screen(); break;
+            case "log": Console.WriteLine(string.Join(" ", w.Skip(1))); break;
+            default: throw new ArgumentException("unknown command");
+        }
+    }
+
+    // A touch (and the mouse) goes down at a, moves to b over the given frames, and lifts.
+    static void Gesture(Vector2 a, Vector2 b, int moves)
+    {
+        void Frame(Vector2 p, TouchPhase phase, bool held)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = p, phase = phase, tapCount = 1 });
+            Input.SetMouse(p, held);
+            Engine.Step();
+        }
+        Frame(a, TouchPhase.Began, true);
+        for (int i = 1; i <= moves; i++) Frame(Vector2.Lerp(a, b, i / (float)moves), TouchPhase.Moved, true);
+        Frame(b, TouchPhase.Ended, false);
+        Input.SetTouches();
+        Engine.Step();
+    }
+
+    static Type FindType(string name) =>
+        AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name || t.FullName == name);
+
+    // An active object by name, else the object of the first active component of that type.
+    static GameObject FindTarget(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go != null) return go;
+        Type t = FindType(name);
+        return t == null ? null : (Object.FindObjectOfType(t) as Component)?.gameObject;
+    }
+
+    // Calls Type.Method on the live component, as its button would; arguments are parsed to the parameter types.
+    static void Press(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        Type type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException("no type " + target.Substring(0, dot));
+        string name = target.Substring(dot + 1);
+        Object owner = Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
+        MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            .Where(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
+            .OrderBy(x => x.GetParameters().Length).FirstOrDefault() ?? throw new ArgumentException("no method " + name + " taking " + args.Length + " argument(s)");
+        ParameterInfo[] ps = m.GetParameters();
+        object[] values = ps.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+        object result = m.Invoke(m.IsStatic ? null : owner, values);
+        if (result is IEnumerator routine && owner is MonoBehaviour mb) mb.StartCoroutine(routine);
+        else if (m.ReturnType != typeof(void)) Console.WriteLine("-> " + (result ?? "null"));
+    }
+
+    static object Parse(string s, Type t)
+    {
+        if (t == typeof(string)) return s;
+        if (t.IsEnum) return Enum.Parse(t, s, true);
+        if (t == typeof(bool)) return bool.Parse(s);
+        return Convert.ChangeType(s, t, Inv);
+    }
+
+    // The loaded scene, its active objects (indented by depth) with their components, and their texts.
+    static void Screen()
+    {
+        Console.WriteLine("== scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " (t=" + Time.time.ToString("F2", Inv) + ")");
+        foreach (GameObject root in Engine.Roots()) Print(root.transform, 1);
+    }
+
+    static void Print(Transform t, int depth)
+    {
+        GameObject go = t.gameObject;
+        if (!go.activeInHierarchy) return;
+        string parts = string.Join(",", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name + (c is CanvasGroup g && g.alpha != 1f ? " a=" + g.alpha.ToString("F2", Inv) : "")));
+        string text = go.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text x && x.enabled && !string.IsNullOrEmpty(x.text) ? " \"" + x.text + "\"" : "";
+        Console.WriteLine(new string(' ', depth * 2) + go.name + (parts.Length > 0 ? " [" + parts + "]" : "") + text);
+        for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
+    }
+}

@@ -1,0 +1,7 @@
+public enum CANNON_STATE
+{
+	STOP,
+	FINDING,
+	ATTACK,
+	DEATH,
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Held in GAME_SETTING.GAME_MODE; TUTORIAL = 0 is the mode of a fresh start.
+/// </summary>
+public enum GAME_MODE
+{
+	TUTORIAL,
+	OFFLINE,
+	ONLINE,
+	MULTIPLAYER,
+	REAL_SERVER,
+	REPLAY,
+}

@@ -1,0 +1,6 @@
+public enum NETWORK_ROLE
+{
+	CLIENT,
+	HOST,
+	SERVER,
+}

@@ -1,0 +1,5 @@
+public enum NETWORK_STATE
+{
+	NOT_CONNECT,
+	AVAILABLE,
+}

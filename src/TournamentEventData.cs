@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// One tournament (daily or weekly) as saved with the player data.
+/// </summary>
+[Serializable]
+public class TournamentEventData
+{
+	public bool IsJoining;
+	/// <summary>
+	/// Levels reached so far; 0 before the first.
+	/// </summary>
+	public int Level;
+}

@@ -1,0 +1,21 @@
+// Stand-in for Firebase Analytics: events are written to the log instead of being sent.
+using UnityEngine;
+
+namespace Firebase.Analytics
+{
+    public static class FirebaseAnalytics
+    {
+        static bool _Enabled = true;
+
+        public static void SetAnalyticsCollectionEnabled(bool enabled)
+        {
+            _Enabled = enabled;
+            Debug.Log("[Analytics] collection " + (enabled ? "enabled" : "disabled"));
+        }
+
+        public static void LogEvent(string name, string parameterName, string parameterValue)
+        {
+            if (_Enabled) Debug.Log("[Analytics] " + name + " " + parameterName + "=" + parameterValue);
+        }
+    }
+}
