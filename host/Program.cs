@@ -2,8 +2,8 @@
 // then plays the player loop driven by typed commands read from standard input or a script file:
 //   wait <seconds> | frames <n> | press <Type.Method> [args...] | touch <x> <y> | drag <x1> <y1> <x2> <y2>
 //   pointer down|up|click|begindrag|drag|enddrag|drop <ObjectName or Type> [x y]
-//   background <seconds> | screen | log <text> | quit
-// With no command at all it runs --seconds N (default 10) and prints the screen.
+//   background <seconds> | screen | log <text> | scene <name> (load a registered scene) | quit
+// With no command at all it runs --seconds N (default 10) and prints the screen. --scene <name> starts in that scene instead of Splash.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -19,19 +19,23 @@ static class Program
 
     static int Main(string[] args)
     {
-        string save = Environment.GetEnvironmentVariable("GAME_SAVE_DIR"), script = null;
+        string save = Environment.GetEnvironmentVariable("GAME_SAVE_DIR"), script = null, first = SCENE_NAME.SPLASH;
         float seconds = 10f;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--save" && i + 1 < args.Length) save = args[++i];
             else if (args[i] == "--seconds" && i + 1 < args.Length) seconds = float.Parse(args[++i], Inv);
+            else if (args[i] == "--scene" && i + 1 < args.Length) first = args[++i];
             else script = args[i];
         }
         save ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "cardbattle");
         Engine.ResourcesRoot = Path.Combine(FindRepo(), "Assets", "Resources");
         Engine.PersistentDataPath = save;
         Scenes.Register();
-        Engine.LoadScene(SCENE_NAME.SPLASH);
+        TestScenes.Register();
+        MenuScenes.Register();
+        GameScenes.Register();
+        Engine.LoadScene(first);
 
         TextReader input = script != null ? File.OpenText(script) : Console.In;
         bool any = false;
@@ -43,9 +47,14 @@ static class Program
             any = true;
             if (line == "quit") break;
             try { Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
-            catch (Exception e) { Console.WriteLine("! " + line + ": " + (e.InnerException ?? e).Message); }
+            catch (Exception e)
+            {
+                Exception x = e is TargetInvocationException ? e.InnerException : e;
+                Console.WriteLine("! " + line + ": " + x.GetType().Name + ": " + x.Message + " " + x.StackTrace?.Split('\n')[0].Trim());
+            }
         }
         if (!any) { Engine.Run(seconds); Screen(); }
+        Engine.Reset(); // quitting destroys every object as Unity does (PlayerData saves the profile in OnDestroy)
         return 0;
     }
 
@@ -81,6 +90,7 @@ static class Program
                 break;
             case "screen": Screen(); break;
             case "log": Console.WriteLine(string.Join(" ", w.Skip(1))); break;
+            case "scene": Engine.LoadScene(w[1]); break;
             default: throw new ArgumentException("unknown command");
         }
     }

@@ -4,7 +4,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-static class Scenes
+public static class Scenes
 {
     public static void Register()
     {

@@ -477,6 +477,7 @@ public class PlayerData : PineGameObject
             {
                 PlayerDataFile.UnlockUltimateSkinTypes = new List<CharacterSoldierKind>();
             }
+            PlayerDataFile.EquippedSkinTypes = new List<CharacterSoldierKind>();
 
             PlayerDataFile.UnlockableStickerSets = new List<STICKER_SET>();
             PlayerDataFile.UnlockableStickerSets.Add(STICKER_SET.GUNNER);

@@ -1,4 +1,4 @@
-// Stand-in for Firebase Analytics: events are written to the log instead of being sent.
+// Stand-in for Firebase Analytics: events are written to the engine log (the SDK's own log, not the game's Debug log) instead of being sent.
 using UnityEngine;
 
 namespace Firebase.Analytics
@@ -10,12 +10,12 @@ namespace Firebase.Analytics
         public static void SetAnalyticsCollectionEnabled(bool enabled)
         {
             _Enabled = enabled;
-            Debug.Log("[Analytics] collection " + (enabled ? "enabled" : "disabled"));
+            Engine.Log("[Analytics] collection " + (enabled ? "enabled" : "disabled"));
         }
 
         public static void LogEvent(string name, string parameterName, string parameterValue)
         {
-            if (_Enabled) Debug.Log("[Analytics] " + name + " " + parameterName + "=" + parameterValue);
+            if (_Enabled) Engine.Log("[Analytics] " + name + " " + parameterName + "=" + parameterValue);
         }
     }
 }

@@ -35,6 +35,7 @@ namespace Spine.Unity
         internal AnimationState NewState(object owner) => new AnimationState(FindAnimation) { owner = owner };
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
     public class SkeletonRenderer : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;

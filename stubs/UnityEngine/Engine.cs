@@ -42,13 +42,11 @@ namespace UnityEngine
         internal static readonly Dictionary<(Type, string), (int, Type[])> _hints = new Dictionary<(Type, string), (int, Type[])>();
         static readonly List<GameObject> _live = new List<GameObject>();
         static readonly List<Component> _tracked = new List<Component>();
-        static readonly List<(Object obj, double at, int frame)> _pendingDestroy = new List<(Object, double, int)>();
+        static readonly List<(Object obj, double at)> _pendingDestroy = new List<(Object, double)>();
         static readonly List<AsyncOperation> _ops = new List<AsyncOperation>();
         static string _pendingScene;
         static int _sceneHandles;
-        static bool _inStep;
         public static Scene ActiveScene { get; private set; }
-        internal static int ActiveSceneHandle => ActiveScene.handle;
 
         #region Logging
         public static void Log(string message) => LogSink?.Invoke(message);
@@ -56,7 +54,8 @@ namespace UnityEngine
         static readonly Dictionary<string, int> _seen = new Dictionary<string, int>();
         internal static void LogException(Exception e)
         {
-            string key = e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace;
+            string stack = string.Join("\n", (e.StackTrace ?? "").Split('\n').Select(l => l.TrimEnd()).Where(l => !l.Contains(" System.Reflection.") && !l.Contains("InvokeStub_")));
+            string key = e.GetType().Name + ": " + e.Message + "\n" + stack;
             _seen.TryGetValue(key, out int n);
             _seen[key] = ++n;
             if (n <= 3) Log(key + (n == 3 ? "\n(repeats of this error are not shown)" : ""));
@@ -88,7 +87,6 @@ namespace UnityEngine
 
         public static void Step()
         {
-            _inStep = true;
             try
             {
                 Time.Advance(FrameStep);
@@ -107,17 +105,19 @@ namespace UnityEngine
                     if (c is Behaviour b && b._started && b.isActiveAndEnabled) Lifecycle.Call(b, "LateUpdate");
                 foreach (Component c in comps)
                     if (c is Behaviour b && b._started && b.isActiveAndEnabled) Lifecycle.Call(b, "OnGUI");
-                try { OnFrame?.Invoke(); } catch (Exception e) { LogException(e); }
+                if (OnFrame != null)
+                    foreach (Action tick in OnFrame.GetInvocationList())
+                        try { tick(); } catch (Exception e) { LogException(e); }
                 Scheduler.EndOfFrame();
                 ProcessDestroys();
             }
-            finally { Input.EndFrame(); _inStep = false; }
+            finally { Input.EndFrame(); }
         }
 
         internal static void QueueDestroy(Object obj, float delay)
         {
             if (delay <= 0f) obj._dying = true;
-            _pendingDestroy.Add((obj, Time._time + Math.Max(0f, delay), Time.frameCount));
+            _pendingDestroy.Add((obj, Time._time + Math.Max(0f, delay)));
         }
         // Going at the end of this frame: Start is not called any more.
         static bool Dying(Component c)
@@ -129,13 +129,10 @@ namespace UnityEngine
 
         static void ProcessDestroys()
         {
-            foreach (var p in _pendingDestroy.ToArray())
-            {
-                if (p.obj._destroyed) { _pendingDestroy.Remove(p); continue; }
-                if (Time._time + 1e-4 < p.at) continue;
-                _pendingDestroy.Remove(p);
-                DestroyNow(p.obj);
-            }
+            bool Due((Object obj, double at) p) => p.obj._destroyed || Time._time + 1e-4 >= p.at;
+            var due = _pendingDestroy.Where(Due).ToList();
+            _pendingDestroy.RemoveAll(Due);
+            foreach (var p in due) DestroyNow(p.obj);
         }
 
         internal static void DestroyNow(Object obj)

@@ -10,8 +10,7 @@ namespace UnityEngine
         internal readonly List<Component> _components = new List<Component>();
         internal bool _activeSelf = true;
         internal bool _keep;       // DontDestroyOnLoad (on roots)
-        internal bool _template;   // prefab: never active, not in the scene (on roots)
-        internal bool _activated;  // has been active in hierarchy once (Awake done)
+        internal bool _template;   // part of a prefab: never active, not in the scene
         string _tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -81,7 +80,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component[] GetComponents(Type type) => _components.Where(c => type.IsInstanceOfType(c) && !c._destroyed).ToArray();
         public T[] GetComponents<T>() => _components.OfType<T>().Where(c => !((Component)(object)c)._destroyed).ToArray();
 
         // Depth-first from this object; inactive ones only when asked (this object itself always counts, as in Unity for GetComponentInChildren on self).
@@ -97,7 +95,6 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => Descendants(includeInactive).OfType<T>().FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => Descendants(includeInactive).FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).OfType<T>().ToArray();
         public T GetComponentInParent<T>()

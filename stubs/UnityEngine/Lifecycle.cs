@@ -75,7 +75,6 @@ namespace UnityEngine
         // Parent first, components in order, then children; only objects active by themselves.
         internal static void ActivateTree(GameObject go)
         {
-            go._activated = true;
             foreach (Component c in go._components.ToArray())
             {
                 if (!go.activeInHierarchy) return;

@@ -8,7 +8,6 @@ namespace UnityEngine
         #region Coroutines
         // Runs the routine at once up to its first yield; null (with a log line) on an inactive object, as in Unity.
         public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Lifecycle.CallByName(this, methodName));
         public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, routine);
         public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, routine);
         public void StopAllCoroutines() => Scheduler.StopAll(this);

@@ -10,14 +10,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int handle) { this.name = name; this.handle = handle; }
         public string name { get; }
         public int handle { get; }
-        public bool isLoaded => IsValid() && Engine.ActiveSceneHandle == handle;
-        public bool IsValid() => handle != 0;
         // Roots of the loaded scene (objects kept across loads are not part of it).
         public GameObject[] GetRootGameObjects() => Engine.LiveObjects().Where(g => g.transform._parent == null && !g._keep).ToArray();
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
-        public override bool Equals(object o) => o is Scene s && s.handle == handle;
-        public override int GetHashCode() => handle;
     }
 
     public static class SceneManager

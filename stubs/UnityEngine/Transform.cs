@@ -82,7 +82,6 @@ namespace UnityEngine
             }
             Lifecycle.ActiveChanged(_go, wasActive);
         }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
         public int GetSiblingIndex() => _parent == null ? Engine.RootIndex(this) : _parent._children.IndexOf(this);
         public void SetSiblingIndex(int index)
@@ -123,7 +122,6 @@ namespace UnityEngine
             get => new Vector2(_localPosition.x, _localPosition.y);
             set => _localPosition = new Vector3(value.x, value.y, _localPosition.z);
         }
-        public Vector3 anchoredPosition3D { get => _localPosition; set => _localPosition = value; }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
         public Rect rect => new Rect(-_sizeDelta.x * pivot.x, -_sizeDelta.y * pivot.y, _sizeDelta.x, _sizeDelta.y);
 

@@ -1,0 +1,313 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The offline battle against the AI on the engine loop: Menu and GameScene as the host registers
+/// them, the battle started by the menu's offline button, played through GameManagerController, the
+/// host server and the client, by touches and button presses as the player makes them.
+/// </summary>
+[Collection("Engine")]
+public class BattleTests : IDisposable
+{
+    // The deploy bar (CardTouchTrigger) and a spot on the home side of the road, in screen pixels.
+    private static readonly Vector2 FieldSpot = new Vector2(487, 425);
+
+    private readonly string _SaveFolder;
+    private readonly List<string> _Log = new List<string>();
+
+    public BattleTests()
+    {
+        Engine.Reset();
+        Engine.LogSink = line => { lock (_Log) _Log.Add(line); };
+        Engine.ResourcesRoot = FindResourcesRoot();
+        _SaveFolder = Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(_SaveFolder);
+        Engine.PersistentDataPath = _SaveFolder;
+        Debug.unityLogger.logEnabled = true;
+        MenuScenes.Register();
+        GameScenes.Register();
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        Engine.LogSink = line => Console.Out.WriteLine(line);
+        Debug.unityLogger.logEnabled = true;
+        Engine.PersistentDataPath = null;
+        Directory.Delete(_SaveFolder, true);
+    }
+
+    #region Jobs
+    [Fact]
+    public void OfflineStartFromTheMenuBuildsTheBattleAgainstTheAI()
+    {
+        StartBattle();
+
+        GameManagerController game = GameManagerController.Instance;
+        Assert.Equal(SCENE_NAME.GAMEPLAY, Engine.ActiveScene.name);
+        Assert.True(LoadingController.Instance.ScenePrepareDone);
+        Assert.Equal(NETWORK_ROLE.HOST, game.NetworkServer_GC.Role);
+        Assert.IsType<RealmWarsAILevel_1>(AIManager.Instance.AI);
+        Assert.Equal(NetworkManager.OFFLINE_IDENTIFY_ID.ToString(), game.Client_GC.HomeKingdom.ClientID);
+        Assert.Equal(AIManager.Instance.ClientID, game.Client_GC.EnemyKingdom.ClientID);
+        Assert.Equal(new[] { "1", "10" }, game.NetworkServer_GC.HostGameManager.ServerKingdoms.Select(k => k.ClientID).OrderBy(id => id));
+        Assert.Equal(PlayerData.Instance.PlayerDataFile.PlayerName, game.Client_GC.HomeKingdom.KingdomName);
+    }
+
+    [Fact]
+    public void DeployingACardSpendsStaminaAndTheTeamReachesTheEnemy()
+    {
+        StartBattle();
+        ClientKingdom home = GameManagerController.Instance.Client_GC.HomeKingdom;
+        ServerKingdom serverHome = ServerHome();
+        GUISlot swordman = Card(0);
+        Assert.Equal(SOLDIER_CLASS.SWORDMAN, swordman.SoldierClass);
+
+        // Too little stamina: the card is refused.
+        home.StaminaManager.SetCurrentStamina(swordman.Cost - 1);
+        int teams = serverHome.TeamSoldiers.Count;
+        DeployCard(0);
+        Engine.Run(0.5f);
+        Assert.Equal(teams, serverHome.TeamSoldiers.Count);
+
+        home.StaminaManager.SetCurrentStamina(home.StaminaManager.GetMaxStamina());
+        float stamina = home.StaminaManager.GetCurrentStamina();
+        DeployCard(0);
+        Assert.InRange(home.StaminaManager.GetCurrentStamina(), stamina - swordman.Cost - 0.01f, stamina - swordman.Cost + 1f);
+        Engine.Run(0.5f);
+        ServerTeamSoldier team = serverHome.TeamSoldiers.Last();
+        Assert.Equal(SOLDIER_CLASS.SWORDMAN, team.TeamBestJob);
+        Assert.Equal(TEAM_STATE.DEPLOY, team.State);
+
+        // The deploy clock runs out, the team marches and meets the enemy.
+        var states = new HashSet<TEAM_STATE>();
+        for (int i = 0; i < 30 * 40 && !states.Contains(TEAM_STATE.FIGHTING); i++)
+        {
+            Engine.Step();
+            states.Add(team.State);
+        }
+        Assert.Contains(TEAM_STATE.MARCHING, states);
+        Assert.Contains(TEAM_STATE.FIGHTING, states);
+    }
+
+    [Fact]
+    public void UpgradeRaisesTheKingdomLevel()
+    {
+        StartBattle();
+        ClientKingdom home = GameManagerController.Instance.Client_GC.HomeKingdom;
+        GUIUpgrade upgrade = GUIController.Instance.UpgradeGUI;
+        int cost = home.UpgradeManager.EnergyUpgrade;
+        for (int i = 0; i < 60 && !(upgrade.UpgradeBtn.interactable && upgrade.UpgradeReadyPnl.gameObject.activeSelf); i++) Engine.Run(1f);
+        Assert.True(upgrade.UpgradeBtn.interactable);
+
+        float stamina = home.StaminaManager.GetCurrentStamina();
+        Press<GUIUpgrade>(button => button.OnUpgradeBtnPress());
+        Engine.Run(0.5f);
+
+        Assert.Equal(2, home.Level);
+        Assert.Equal(2, ServerHome().Level);
+        Assert.InRange(home.StaminaManager.GetCurrentStamina(), stamina - cost - 0.01f, stamina - cost + 1f);
+        Assert.Equal(DesignHelper.GetDesignOverall(2).CostToNextUpgrade, home.UpgradeManager.EnergyUpgrade);
+    }
+
+    [Fact]
+    public void DestroyedCastleEndsTheBattleWithTheWinnersScore()
+    {
+        StartBattle();
+        Ser_PlayerDesignData design = PlayerData.Instance.PlayerDataFile.Design_Data;
+        WinBattle();
+
+        KingdomManagerClient client = GameManagerController.Instance.Client_GC;
+        Assert.True(GameManagerController.Instance.IsCompleteBattle);
+        Assert.Equal((2, 0), (client.HomeKingdom.Scores, client.EnemyKingdom.Scores));
+        SavedPlayerData profile = PlayerData.Instance.PlayerDataFile;
+        Assert.True(profile.IsHaveBonus);
+        Assert.Equal(design.BreakWallsXpPerBattle + design.BreakCastleXpPerBattle, profile.BonusExp);
+        Assert.Equal(design.TrophyBonusPerBattle, profile.BonusTrophy);
+
+        // The win screen counts up, then OK leads back to the menu.
+        Engine.Run(12f);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<WinEndBattleAnimation>());
+        Press<GUIEndBattle>(end => end.OnBtnOkPress());
+        Engine.Run(6f);
+        Assert.Equal(SCENE_NAME.MENU, Engine.ActiveScene.name);
+    }
+
+    [Fact]
+    public void MenuAppliesTheBattleRewards()
+    {
+        StartBattle();
+        int xp = PlayerData.Instance.PlayerDataFile.LevelXP, trophies = PlayerData.Instance.PlayerDataFile.TrophyEXP;
+        WinBattle();
+        SavedPlayerData pending = PlayerData.Instance.PlayerDataFile;
+        int bonusXp = pending.BonusExp, bonusTrophy = pending.BonusTrophy;
+
+        Engine.Run(12f);
+        Press<GUIEndBattle>(end => end.OnBtnOkPress());
+        Engine.Run(8f);
+
+        SavedPlayerData profile = PlayerData.Instance.PlayerDataFile;
+        Assert.Equal(SCENE_NAME.MENU, Engine.ActiveScene.name);
+        Assert.Equal(trophies + bonusTrophy, profile.TrophyEXP);
+        Assert.True(profile.Level > 1 || profile.LevelXP == xp + bonusXp);
+        PlayerData.Instance.LoadPlayerData();
+        Assert.Equal(trophies + bonusTrophy, PlayerData.Instance.PlayerDataFile.TrophyEXP);
+    }
+
+    [Fact]
+    public void StatisticsAreShownAndSavedWithTheBattle()
+    {
+        StartBattle();
+        WinBattle();
+        Engine.Run(12f);
+        Press<GUIEndBattle>(end => end.OnBtnStatisticsPress());
+        Engine.Run(1f);
+        Assert.True(GUIController.Instance.StatisticsGUI_GC.gameObject.activeInHierarchy);
+
+        // Saved with the battle: the record, the result and the statistics, listed in the history.
+        DateTime[] times = null;
+        SavedBattleResultData result = Assert.Single(GameDataHelper.LoadDataBattleResults(ref times)) as SavedBattleResultData;
+        Assert.Equal((PlayerData.Instance.PlayerDataFile.PlayerName, 2, 0), (result.HomeName, result.HomeClientScores, result.ClientScores));
+        Assert.Equal((int)SOLDIER_CLASS.SWORDMAN, result.HomeClientClasses[0]);
+        StatisticsInformation statistics = GameDataHelper.LoadDataStatisticById(result.SaveGameId) as StatisticsInformation;
+        Assert.Equal((result.HomeName, 2), (statistics.PlayerName, statistics.PlayerScore));
+        UnitStatisticsInformation swordmen = statistics.PlayerUnitStatistics.First(unit => unit.Kind.SoldierClass == SOLDIER_CLASS.SWORDMAN);
+        Assert.True(swordmen.DeployedNumber >= 1 && swordmen.DMGBuilding > 0);
+        Assert.True(statistics.BattleDuration > 0);
+
+        // The record replays: its key frames ascend, each holding one bunch of commands, starting
+        // with both kingdoms joining.
+        PLAYER_SCENE_DATA.REPLAY_BATTLE_ID = result.SaveGameId;
+        PipeCommandController pipe = GameManagerController.Instance.PipeCommand_GC;
+        pipe.LoadPipeList();
+        SavedBattleData record = pipe.BattleData;
+        Assert.Equal(("1", "10", true), (record.HomeClientID, record.ClientID, record.IsHost));
+        Assert.Equal(record.BattleDataIndex.OrderBy(f => f), record.BattleDataIndex);
+        Assert.Equal(record.BattleDataIndex.Count, record.BattleDataIndex.Distinct().Count());
+        List<COMMAND_ID> commands = record.BattleData.SelectMany(bunch => pipe.GetDataFromNetwork(bunch).C).Select(c => (COMMAND_ID)c.C).ToList();
+        Assert.Equal(2, commands.Count(id => id == COMMAND_ID.NEW_KINGDOM_JOIN));
+        Assert.Contains(COMMAND_ID.SPAWN_ARMY, commands);
+        Assert.Equal(COMMAND_ID.CLIENT_SET_PILLAR_MAIN_DESTROYED, commands.Last(id => id == COMMAND_ID.CLIENT_SET_PILLAR_MAIN_DESTROYED));
+    }
+
+    [Fact]
+    public void AnalyticsEventsAreLoggedAtBattleStartAndEnd()
+    {
+        StartBattle();
+        Assert.Contains(_Log, line => line.StartsWith("[Analytics] BATTLE_TRIPS") && line.EndsWith("START_BATTLE"));
+        WinBattle();
+        Assert.Contains(_Log, line => line.StartsWith("[Analytics] BATTLE_TRIPS") && line.EndsWith("END_BATTLE"));
+    }
+
+    [Fact]
+    public void StayingInTheBackgroundForfeitsTheBattle()
+    {
+        StartBattle();
+        int trophyPenalty = PlayerData.Instance.PlayerDataFile.Design_Data.TrophyBonusPerBattle;
+        BackgroundApplicationController background = GameManagerController.Instance.BackgroundApplication_GC;
+
+        // A short absence keeps the battle.
+        Engine.SetPaused(true);
+        Engine.SetPaused(false);
+        Engine.Step();
+        Assert.False(GameManagerController.Instance.IsCompleteBattle);
+        Assert.Contains(_Log, line => line.StartsWith("[Analytics] DAILY_USER_LEVEL"));
+
+        // Away for the stay duration (6 s in the scene; shortened here to keep the test short).
+        background.STAY_BATTLE_DURATION = 1;
+        Engine.SetPaused(true);
+        Thread.Sleep(1100);
+        Engine.SetPaused(false);
+        Assert.True(GameManagerController.Instance.IsCompleteBattle);
+        Assert.Equal(-trophyPenalty, PlayerData.Instance.PlayerDataFile.BonusTrophy);
+
+        Engine.Run(6f);
+        Assert.Equal(SCENE_NAME.MENU, Engine.ActiveScene.name);
+    }
+    #endregion
+
+    #region Helpers
+    /// <summary>
+    /// A player past both tutorials presses the offline battle button in the menu; returns once the
+    /// intro has played and the battle is live.
+    /// </summary>
+    private static void StartBattle()
+    {
+        Engine.LoadScene(SCENE_NAME.MENU);
+        PlayerData.Instance.LoadPlayerData();
+        PlayerData.Instance.PlayerDataFile.IsPassedMenuTutorial = true;
+        PlayerData.Instance.PlayerDataFile.IsPassedGamePlayTutorial = true;
+        PlayerData.Instance.SavePlayerData();
+        Engine.Run(1f);
+        Press<StartBattleTabGUI>(tab => tab.OnBtnStartBattleOfflinePressed());
+        for (int i = 0; i < 30 * 20 && !IsBattleLive(); i++) Engine.Step();
+        Assert.True(IsBattleLive());
+    }
+
+    private static bool IsBattleLive()
+    {
+        GameManagerController game = GameManagerController.Instance;
+        return game != null && game.Client_GC.HomeKingdom != null && game.Client_GC.HomeKingdom.UpgradeManager.Running;
+    }
+
+    private static ServerKingdom ServerHome() => GameManagerController.Instance.NetworkServer_GC.HostGameManager.GetKingdom(GameManagerController.Instance.Client_GC.GetClientID());
+
+    private static GUISlot Card(int index) => GUIController.Instance.EquippedSlots[0].Slots[index];
+
+    /// <summary>The finger goes down on the card, drags it onto the field and lifts.</summary>
+    private static void DeployCard(int index)
+    {
+        Vector2 card = new Vector2(CardTouchTrigger.FIRST_X + index * CardTouchTrigger.STEP_X, CardTouchTrigger.HOME_Y);
+        void Frame(Vector2 position, TouchPhase phase)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = position, phase = phase, tapCount = 1 });
+            Engine.Step();
+        }
+        Frame(card, TouchPhase.Began);
+        for (int i = 1; i <= 10; i++) Frame(Vector2.Lerp(card, FieldSpot, i / 10f), TouchPhase.Moved);
+        Frame(FieldSpot, TouchPhase.Ended);
+        Input.SetTouches();
+        Engine.Step();
+    }
+
+    /// <summary>
+    /// A swordman team is deployed, then the bot's wall and castle fall to it on the server.
+    /// </summary>
+    private static void WinBattle()
+    {
+        ClientKingdom home = GameManagerController.Instance.Client_GC.HomeKingdom;
+        home.StaminaManager.SetCurrentStamina(home.StaminaManager.GetMaxStamina());
+        DeployCard(0);
+        Engine.Run(0.5f);
+        ServerTeamSoldier team = ServerHome().TeamSoldiers.Last();
+        ServerKingdom bot = GameManagerController.Instance.NetworkServer_GC.HostGameManager.GetKingdom(AIManager.Instance.ClientID);
+        foreach (ServerPillar pillar in new[] { bot.GetWallPillar(), bot.GetMainPillar() })
+        {
+            pillar.Injure(pillar.MaxHp, true, SOLDIER_RACE.HUMAN, SOLDIER_CLASS.SWORDMAN, home.ClientID, team.TeamID, 0, -1);
+            Engine.Run(0.5f);
+        }
+        for (int i = 0; i < 30 * 5 && !GameManagerController.Instance.IsCompleteBattle; i++) Engine.Step();
+    }
+
+    /// <summary>Calls a live component's handler as its button would.</summary>
+    private static void Press<T>(Action<T> handler) where T : UnityEngine.Object
+    {
+        T owner = UnityEngine.Object.FindObjectOfType<T>();
+        Assert.NotNull(owner);
+        handler(owner);
+    }
+
+    private static string FindResourcesRoot([CallerFilePath] string sourceFile = "")
+    {
+        for (var dir = new DirectoryInfo(Path.GetDirectoryName(sourceFile)); dir != null; dir = dir.Parent)
+            if (File.Exists(Path.Combine(dir.FullName, "Game.csproj"))) return Path.Combine(dir.FullName, "Assets", "Resources");
+        throw new DirectoryNotFoundException("Game.csproj");
+    }
+    #endregion
+}
