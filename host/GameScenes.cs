@@ -29,6 +29,10 @@ public static class GameScenes
         Engine.Hint(typeof(GUIController), "GUIStaminaElements", 2, typeof(GUIStamina));
         Engine.Hint(typeof(GUIController), "EquippedSlots", 2, typeof(GUISlotManager));
         Engine.Hint(typeof(BackgroundController), "FenceParts", 4, typeof(BoxCollider2D));
+        // The statistics panel: one row per card of each deck.
+        Engine.Hint(typeof(StatisticsGUIInformation), "CardImgs", 5, typeof(Image));
+        foreach (string texts in new[] { "CardNameTxts", "CardEnergyTxts", "CardDeployedTxt", "CardKillTxt", "CardDmgBuildingTxt", "CardTotalEneryTxt" })
+            Engine.Hint(typeof(StatisticsGUIInformation), texts, 5, typeof(Text));
         #endregion
 
         #region Prefabs loaded by path
@@ -81,13 +85,18 @@ public static class GameScenes
     }
 
     #region GameScene
-    static readonly Type[] BattleRoots =
+    /// <summary>GameScene's roots (ReplayScene and TutorialGameScene add theirs to these).</summary>
+    public static readonly Type[] BattleRoots =
     {
         typeof(GameManagerController), typeof(GUIController), typeof(AIManager), typeof(PoolingSystemHelper),
         typeof(AudioController), typeof(FirebaseModuleManagerController), typeof(NetworkManager),
     };
 
-    static void SetUpBattleScene(Scene scene)
+    /// <summary>
+    /// The battle scene's inspector values, companions and prefab templates (also for the scenes
+    /// built on GameScene).
+    /// </summary>
+    public static void SetUpBattleScene(Scene scene)
     {
         GameManagerController game = Find<GameManagerController>(scene);
 
@@ -117,6 +126,23 @@ public static class GameScenes
         }
         background.FenceLeft = background.FenceParts[0];
         background.FenceRight = background.FenceParts[2];
+
+        // The little animals in the corners, butterflies over the river, clouds over the field.
+        BackgroundSpawner spawner = background.BGSpawner;
+        spawner.SquirrelLabelList = new List<SquirrelLabel>
+        {
+            new SquirrelLabel { IsMove = true, OriginPosition = new Vector3(-5.8f, -2.6f, 0), DesPosition = new Vector3(-4.6f, -2.4f, 0), MoveTime = 3f },
+            new SquirrelLabel { IsMove = false, OriginPosition = new Vector3(5.6f, 2.7f, 0), DesPosition = new Vector3(5.6f, 2.7f, 0), MoveTime = 3f },
+        };
+        spawner.ButterflyLabelList = new List<ButterflyLabel>
+        {
+            new ButterflyLabel { MoveTime = 15f, Positions = new[] { new BezierPosition { Position = new Vector3(-0.5f, -2f, -5f), Strength = 1f }, new BezierPosition { Position = new Vector3(0.4f, 2.5f, -5f), Strength = 1f } } },
+        };
+        spawner.FlyingCloudLabelList = new List<FlyingCloudLabel>
+        {
+            new FlyingCloudLabel { StartPosition = new Vector3(-6f, 2.8f, 0), Size = Vector3.one, Speed = 0.3f },
+            new FlyingCloudLabel { StartPosition = new Vector3(2f, 1.5f, 0), Size = Vector3.one * 0.8f, Speed = 0.2f },
+        };
 
         // The host role's debug text and the host takeover helper.
         game.NetworkServer_GC.gameObject.AddComponent<FakingHostHelper>();
@@ -198,11 +224,14 @@ public static class GameScenes
             for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    // An animation picked in the inspector: named after its field.
+                    if (f.FieldType == typeof(string) && f.IsDefined(typeof(SpineAnimation), true) && string.IsNullOrEmpty((string)f.GetValue(owner)))
+                        f.SetValue(owner, f.Name.Trim('_').ToLowerInvariant());
                     GameObject target = f.GetValue(owner) switch { Component c => c ? c.gameObject : null, GameObject g => g, _ => null };
                     if (target == null || target == owner.gameObject) continue;
                     // The field by the script's own name, else by the class declaring it.
                     string key = owner.GetType().Name + "." + f.Name;
-                    if (!Companions.ContainsKey(key) && !PoolNames.ContainsKey(key) && !ChildParts.ContainsKey(key) && !FieldTypes.ContainsKey(key) && !ChildEffects.Contains(key)) key = t.Name + "." + f.Name;
+                    if (!Companions.ContainsKey(key) && !PoolNames.ContainsKey(key) && !ChildParts.ContainsKey(key) && !FieldTypes.ContainsKey(key) && !ChildEffects.Contains(key) && !RootEffects.Contains(key)) key = t.Name + "." + f.Name;
                     if (FieldTypes.TryGetValue(key, out Type subclass) && !subclass.IsInstanceOfType(f.GetValue(owner)))
                     {
                         // The prefab is a subclass of the field's type: its own wired template.
@@ -223,8 +252,7 @@ public static class GameScenes
                     }
                     if ((f.Name.Contains("Prefab") || f.Name.Contains("Preafab")) && target.transform.parent == owner.transform) prefabChildren.Add(target);
                     bool isEffectField = (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform)) && IsEffectName(f.Name);
-                    if (ChildEffects.Contains(key)) MakeEffect(target, false);
-                    else if (isEffectField) MakeEffect(target, true);
+                    if (ChildEffects.Contains(key) || isEffectField) MakeEffect(target, RootEffects.Contains(key));
                 }
         }
         if (ChildEffects.Contains(root.name)) MakeEffect(root, false);
@@ -245,8 +273,8 @@ public static class GameScenes
     }
 
     /// <summary>
-    /// An effect: a particle system on the object (unless only its child carries one) and on a first
-    /// child, as the game plays either.
+    /// An effect: a particle system on a first child (the game moves the found system's parent, the
+    /// effect's root), and on the object itself where the game takes it from there.
     /// </summary>
     static void MakeEffect(GameObject effect, bool onItself)
     {
@@ -306,6 +334,10 @@ public static class GameScenes
         { "ClientArrow", new[] { typeof(SpriteRenderer) } },
         { "Sunshine", new[] { typeof(SpriteRenderer) } },
         { "GUISlot", new[] { typeof(CardTouchTrigger) } },
+        { "DruidMagicRope", new[] { typeof(SkeletonAnimation) } },
+        { "Squirrel", new[] { typeof(SkeletonAnimation) } },
+        { "Butterfly", new[] { typeof(SkeletonAnimation) } },
+        { "FlyingCloud", new[] { typeof(SpriteRenderer) } },
     };
 
     // Script, or Owner.Field, -> components of a child object found below it.
@@ -315,14 +347,17 @@ public static class GameScenes
         { "GUIStamina.SpacingLineGroup", new[] { typeof(Image) } },
     };
 
-    // Owner.Field (or a pooled prefab) whose particle system sits on a child only: the game moves
-    // the child's parent.
+    // Owner.Field (or a pooled prefab) holding an effect besides the effect-named GameObject and
+    // Transform fields.
     static readonly HashSet<string> ChildEffects = new HashSet<string>
     {
-        "GUIEndBattle.FirstStartCore", "GUIEndBattle.MainStartCore",
-        "ClientPriestAttackEff.PriestMagicBulletPrefab", "ClientPriestAttackEff.PriestMagicExplosionPrefab",
-        "ClientShamanAttackEff.ShamanAttackPrefabs", "ClientShamanAttackEff.ShamanAttackExplosionPrefab",
-        BUFF_EFFECT_PREFAB_NAME.SLOW_DOWN_DEBUFF_NAME,
+        "GUIEndBattle.FirstStartCore", "GUIEndBattle.MainStartCore", BUFF_EFFECT_PREFAB_NAME.SLOW_DOWN_DEBUFF_NAME,
+    };
+
+    // Owner.Field of an effect whose particle system the game takes from its root object.
+    static readonly HashSet<string> RootEffects = new HashSet<string>
+    {
+        "ClientTreant.SummonEffectPrefab", "ClientWingsRider.LandingEffectPrefab", "ClientHuntressArrow.FireEffectPrefab",
     };
 
     // Owner.Field -> the pool name the game reads from the referenced prefab's name.

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -37,6 +38,7 @@ public static class MenuScenes
             Engine.RegisterPrefab(path, typeof(Image), typeof(Animator));
         Engine.RegisterPrefab(GAME_PATH.GUI_TOME_BOOK_DISPLAY_EFFECT, typeof(ParticleSystem));
         Engine.RegisterPrefab(GAME_PATH.GUI_GEM_DISPLAY_EFFECT, typeof(ParticleSystem));
+        RegisterReviewClips();
         #endregion
     }
 
@@ -75,15 +77,27 @@ public static class MenuScenes
             menuGUI.MenuSelectTabs[i].TitleTxt.text = tab.TabID.ToString().Replace('_', ' ');
         }
 
-        // One map page (and one map in the buy dialog) per map; one tome book slot per level.
+        // One map page (and one map in the buy dialog) per map; one tome book slot per level, with its icon.
         MapContentManager maps = Find<MapContentManager>(all);
         for (int i = 0; i < maps.MapSlotPrefabs.Length; i++) maps.MapSlotPrefabs[i].MapId = (MINI_MAP)i;
+        // The map pages snap on the map scroll view, whose content holds the map slots.
+        maps.MapScrollRect.content = (RectTransform)maps.ScrollViewContent;
+        Object.DestroyImmediate(maps.ScrollSnap_GC.gameObject);
+        maps.ScrollSnap_GC = maps.MapScrollRect.gameObject.AddComponent<UnityEngine.UI.Extensions.ScrollSnap>();
         ConfirmMiniMapDialogController mapDialog = Find<ConfirmMiniMapDialogController>(all);
         for (int i = 0; i < mapDialog.MapContentSlotPrefabs.Length; i++) mapDialog.MapContentSlotPrefabs[i].MapId = (MINI_MAP)i;
         XpTomeBookDialog xpBooks = Find<XpTomeBookDialog>(all);
-        for (int i = 0; i < xpBooks.Slots.Length; i++) xpBooks.Slots[i].TomeBookID = (XP_TOME_BOOK)i;
+        for (int i = 0; i < xpBooks.Slots.Length; i++)
+        {
+            xpBooks.Slots[i].TomeBookID = (XP_TOME_BOOK)i;
+            xpBooks.Slots[i].XpBookIconImg.sprite = new Sprite { name = "XpTomeBook" + (i + 1) };
+        }
         TrophyTomeBookDialog trophyBooks = Find<TrophyTomeBookDialog>(all);
-        for (int i = 0; i < trophyBooks.Slots.Length; i++) trophyBooks.Slots[i].TomeBookID = (TROPHY_TOME_BOOK)i;
+        for (int i = 0; i < trophyBooks.Slots.Length; i++)
+        {
+            trophyBooks.Slots[i].TomeBookID = (TROPHY_TOME_BOOK)i;
+            trophyBooks.Slots[i].TrophyBookIconImg.sprite = new Sprite { name = "TrophyTomeBook" + (i + 1) };
+        }
 
         // The daily reward's slot layouts, one per tier length: a row of slots 150 apart.
         DailyRewardDialogController daily = Find<DailyRewardDialogController>(all);
@@ -116,6 +130,16 @@ public static class MenuScenes
         foreach (ShopXpTomeBookItemSlot slot in FindAll<ShopXpTomeBookItemSlot>(all)) slot.HighlightEffectPrefab.gameObject.AddComponent<ParticleSystem>();
         foreach (ShopTrophyTomeBookItemSlot slot in FindAll<ShopTrophyTomeBookItemSlot>(all)) slot.HighlightEffectPrefab.gameObject.AddComponent<ParticleSystem>();
 
+        // The deck row: five slots 150 apart on the deck panel, below the card collection.
+        CardTabGUIController cards = Find<CardTabGUIController>(all);
+        cards.BottomEquipmentCardPnl.localPosition = new Vector3(0f, -400f, 0f);
+        cards.BottomEquipmentCardPnl.sizeDelta = new Vector2(800f, 250f);
+        for (int i = 0; i < cards.EquippmentSlots.Length; i++)
+        {
+            cards.EquippmentSlots[i].transform.localPosition = new Vector3((i - 2) * 150f, -400f, 0f);
+            cards.EquippmentSlots[i].C_RectTransform.sizeDelta = new Vector2(140f, 180f);
+        }
+
         // Card slots: the card image is dragged, the slot takes drops and taps.
         foreach (EquippmentSlotGUI slot in FindAll<EquippmentSlotGUI>(all))
         {
@@ -134,6 +158,79 @@ public static class MenuScenes
             review.Clip_GC = null;
         }
     }
+
+    #region Review clips
+    // The card details' review clip of each unit (ClipReviewController's paths): a panel with the unit, a
+    // training dummy (with the buff shown on it) and their land; units with special attacks have their own
+    // controller: repeated shots, a buff on the target, a bomb, summoned minions, a rider on a mount.
+    static readonly (SOLDIER_RACE race, SOLDIER_CLASS first, SOLDIER_CLASS last)[] ReviewUnits =
+    {
+        (SOLDIER_RACE.HUMAN, SOLDIER_CLASS.SWORDMAN, SOLDIER_CLASS.GLADIATOR), (SOLDIER_RACE.ELF, SOLDIER_CLASS.HUNTRESS, SOLDIER_CLASS.ANGEL),
+        (SOLDIER_RACE.ORC, SOLDIER_CLASS.BEAST, SOLDIER_CLASS.WINGS_RIDER), (SOLDIER_RACE.UNDEAD, SOLDIER_CLASS.SKELETON, SOLDIER_CLASS.BOMB_SHIP),
+    };
+
+    static Type ReviewType(SOLDIER_CLASS c) => c switch
+    {
+        SOLDIER_CLASS.SPEARMAN => typeof(ClipSpineChainAttackReviewController),
+        SOLDIER_CLASS.PRIEST or SOLDIER_CLASS.SHAMAN => typeof(ClipSpineBuffEffectReviewController),
+        SOLDIER_CLASS.DRUID => typeof(ClipSpineBuffEffectHasEndAnimReviewController),
+        SOLDIER_CLASS.BOMB_BAT => typeof(ClipSpineBombReviewController),
+        SOLDIER_CLASS.NECROMANCER or SOLDIER_CLASS.TREANT or SOLDIER_CLASS.BOMB_SHIP => typeof(ClipSpineSummonReviewController),
+        SOLDIER_CLASS.WINGS_RIDER => typeof(ClipSpineFusionReviewController),
+        _ => typeof(ClipSpineReviewController),
+    };
+
+    static void RegisterReviewClips()
+    {
+        string Title(Enum e) => string.Concat(Array.ConvertAll(e.ToString().Split('_'), w => w[0] + w.Substring(1).ToLowerInvariant()));
+        foreach (var (race, first, last) in ReviewUnits)
+            for (SOLDIER_CLASS c = first; c <= last; c++)
+            {
+                if (c.ToString().EndsWith("_MINION")) continue;
+                string path = "Prefabs/GUI/Menu/Dialog/InfoDetailReview/" + Title(race) + "/" + Title(c) + "Review";
+                Engine.RegisterPrefab(path, ReviewType(c));
+                ClipSpineReviewController clip = Resources.Load<GameObject>(path).GetComponent<ClipSpineReviewController>();
+                clip.SoldierRace = race;
+                clip.SoldierClass = c;
+                SkeletonGraphic unit = Part<SkeletonGraphic>(clip.ParentPnl, "Unit", GAME_TAG.REVIEW_UNIT, -150f);
+                SkeletonGraphic dummy = Part<SkeletonGraphic>(clip.ParentPnl, "Dummy", GAME_TAG.REVIEW_DUMMY, 150f);
+                Part<SkeletonGraphic>(dummy.transform, "Buff", "Untagged", 0f);
+                Part<Image>(clip.ParentPnl, "Land", GAME_TAG.REVIEW_LAND, 0f);
+                switch (clip)
+                {
+                    case ClipSpineBuffEffectHasEndAnimReviewController buff:
+                        buff.StartAnimationName = "anim_start"; buff.IdleAnimationName = "anim_idle"; buff.EndAnimationName = "anim_end";
+                        buff.BUFF_END_ANIM_DURATION = 0.5f;
+                        break;
+                    case ClipSpineFusionReviewController fusion:
+                        Part<SkeletonGraphic>(unit.transform, "RisingAnimal", "Untagged", 0f);
+                        fusion.SpineSoldierRace = fusion.SpineAnimalRace = race;
+                        fusion.SpineSoldierClass = fusion.SpineAnimalClass = c;
+                        break;
+                    case ClipSpineSummonReviewController summon:
+                        Object.DestroyImmediate(summon.UnitSummonSkeleton.gameObject);
+                        summon.UnitSummonSkeleton = unit;
+                        Part<SkeletonGraphic>(clip.ParentPnl, "Minion", GAME_TAG.REVIEW_UNIT, -50f);
+                        summon.MinionRace = race;
+                        summon.MinionClass = c + 1; // each minion follows its summoner in SOLDIER_CLASS
+                        summon.SummonDuration = 1f;
+                        break;
+                }
+            }
+    }
+
+    // A new part of a prefab template (made inactive, so it wakes only in the copies).
+    static T Part<T>(Transform parent, string name, string tag, float x) where T : Component
+    {
+        var go = new GameObject(name) { tag = tag };
+        go.SetActive(false);
+        T part = go.AddComponent<T>();
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = new Vector3(x, 0f, 0f);
+        go.SetActive(true);
+        return part;
+    }
+    #endregion
 
     static T Find<T>(List<GameObject> all) where T : Component => FindAll<T>(all)[0];
 

@@ -1,7 +1,8 @@
 // The program's start: sets up the engine stand-in (resources, save folder, scenes), loads Splash,
 // then plays the player loop driven by typed commands read from standard input or a script file:
-//   wait <seconds> | frames <n> | press <Type.Method> [args...] | touch <x> <y> | drag <x1> <y1> <x2> <y2>
-//   pointer down|up|click|begindrag|drag|enddrag|drop <ObjectName or Type> [x y]
+//   wait <seconds> | frames <n> | press <Type.Method>[@<object>] [args...] | touch <x> <y> | drag <x1> <y1> <x2> <y2>
+//   pointer down|up|click|begindrag|drag|enddrag|drop <object> [x y | <object at>] | type <object> <text> (into its InputField)
+//   (<object>: an object on screen by name, path end "Parent/Child" or full path "/Root/Child", "#n" for the n-th in screen order; or a component type)
 //   background <seconds> | screen | log <text> | scene <name> (load a registered scene) | quit
 // With no command at all it runs --seconds N (default 10) and prints the screen. --scene <name> starts in that scene instead of Splash.
 using System;
@@ -35,7 +36,7 @@ static class Program
         TestScenes.Register();
         MenuScenes.Register();
         GameScenes.Register();
-        Engine.LoadScene(first);
+        Engine.Do(() => Engine.LoadScene(first));
 
         TextReader input = script != null ? File.OpenText(script) : Console.In;
         bool any = false;
@@ -46,7 +47,7 @@ static class Program
             if (line.Length == 0 || line.StartsWith("#")) continue;
             any = true;
             if (line == "quit") break;
-            try { Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
+            try { Engine.Do(() => Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries))); }
             catch (Exception e)
             {
                 Exception x = e is TargetInvocationException ? e.InnerException : e;
@@ -79,7 +80,7 @@ static class Program
             case "drag": Gesture(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4])), 10); break;
             case "pointer":
                 GameObject target = FindTarget(w[2]) ?? throw new ArgumentException("no active object or component " + w[2]);
-                Vector2 at = w.Length > 4 ? new Vector2(F(w[3]), F(w[4])) : (Vector2)target.transform.position;
+                Vector2 at = w.Length > 4 ? new Vector2(F(w[3]), F(w[4])) : (Vector2)(w.Length > 3 ? FindTarget(w[3]) : target).transform.position;
                 if (!Engine.Pointer(target, w[1], at)) Console.WriteLine("! no " + w[1] + " handler on " + w[2]);
                 break;
             case "background":
@@ -88,6 +89,7 @@ static class Program
                 System.Threading.Thread.Sleep(TimeSpan.FromSeconds(F(w[1])));
                 Engine.SetPaused(false);
                 break;
+            case "type": (FindTarget(w[1])?.GetComponent<UnityEngine.UI.InputField>() ?? throw new ArgumentException("no input field " + w[1])).text = string.Join(" ", w.Skip(2)); break;
             case "screen": Screen(); break;
             case "log": Console.WriteLine(string.Join(" ", w.Skip(1))); break;
             case "scene": Engine.LoadScene(w[1]); break;
@@ -114,22 +116,26 @@ static class Program
     static Type FindType(string name) =>
         AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name || t.FullName == name);
 
-    // An active object by name, else the object of the first active component of that type.
+    // An object on screen by name or path end ("#n": the n-th in screen order), else the object of the first active component of that type.
     static GameObject FindTarget(string name)
     {
-        GameObject go = GameObject.Find(name);
+        int n = 0, hash = name.LastIndexOf('#');
+        if (hash > 0) { n = int.Parse(name.Substring(hash + 1)); name = name.Substring(0, hash); }
+        GameObject go = Engine.Roots().SelectMany(r => OnScreen(r.transform, "")).Where(p => name.StartsWith("/") ? p.path == name : p.path.EndsWith("/" + name)).Skip(n).Select(p => p.t.gameObject).FirstOrDefault();
         if (go != null) return go;
         Type t = FindType(name);
         return t == null ? null : (Object.FindObjectOfType(t) as Component)?.gameObject;
     }
 
-    // Calls Type.Method on the live component, as its button would; arguments are parsed to the parameter types.
+    // Calls Type.Method on the live component (Type.Method@object: the one on that object), as its button would;
+    // arguments are parsed to the parameter types.
     static void Press(string target, string[] args)
     {
-        int dot = target.LastIndexOf('.');
-        Type type = FindType(target.Substring(0, dot)) ?? throw new ArgumentException("no type " + target.Substring(0, dot));
-        string name = target.Substring(dot + 1);
-        Object owner = Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
+        string[] on = target.Split('@');
+        int dot = on[0].LastIndexOf('.');
+        Type type = FindType(on[0].Substring(0, dot)) ?? throw new ArgumentException("no type " + on[0].Substring(0, dot));
+        string name = on[0].Substring(dot + 1);
+        Object owner = (on.Length > 1 ? FindTarget(on[1])?.GetComponent(type) : Object.FindObjectOfType(type)) ?? throw new ArgumentException("no active " + target);
         MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
             .OrderBy(x => x.GetParameters().Length).FirstOrDefault() ?? throw new ArgumentException("no method " + name + " taking " + args.Length + " argument(s)");
@@ -148,20 +154,30 @@ static class Program
         return Convert.ChangeType(s, t, Inv);
     }
 
-    // The loaded scene, its active objects (indented by depth) with their components, and their texts.
+    // The loaded scene, what a player sees of it: its active objects (indented by depth) with their components and
+    // texts, leaving out those moved far away (the game hides tabs and dialogs 10000 units off screen).
     static void Screen()
     {
         Console.WriteLine("== scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " (t=" + Time.time.ToString("F2", Inv) + ")");
-        foreach (GameObject root in Engine.Roots()) Print(root.transform, 1);
+        foreach (var (t, path) in Engine.Roots().SelectMany(r => OnScreen(r.transform, ""))) Print(t, path.Count(c => c == '/'));
+    }
+
+    // The active objects not moved away, depth first, with their paths.
+    static System.Collections.Generic.IEnumerable<(Transform t, string path)> OnScreen(Transform t, string parent)
+    {
+        if (!t.gameObject.activeInHierarchy || Away(t.localPosition) || Away(t.position)) yield break;
+        string path = parent + "/" + t.name;
+        yield return (t, path);
+        for (int i = 0; i < t.childCount; i++) foreach (var c in OnScreen(t.GetChild(i), path)) yield return c;
     }
 
     static void Print(Transform t, int depth)
     {
         GameObject go = t.gameObject;
-        if (!go.activeInHierarchy) return;
         string parts = string.Join(",", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name + (c is CanvasGroup g && g.alpha != 1f ? " a=" + g.alpha.ToString("F2", Inv) : "")));
         string text = go.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text x && x.enabled && !string.IsNullOrEmpty(x.text) ? " \"" + x.text + "\"" : "";
         Console.WriteLine(new string(' ', depth * 2) + go.name + (parts.Length > 0 ? " [" + parts + "]" : "") + text);
-        for (int i = 0; i < t.childCount; i++) Print(t.GetChild(i), depth + 1);
     }
+
+    static bool Away(Vector3 p) => Math.Abs(p.x) >= 9999f || Math.Abs(p.y) >= 9999f;
 }

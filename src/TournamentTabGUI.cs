@@ -66,6 +66,7 @@ public class TournamentTabGUI : TabGUI
     public override void Initialize()
     {
         base.Initialize();
+        InitializeDisplay();
     }
 
     protected override void OnOpen()

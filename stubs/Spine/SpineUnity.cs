@@ -8,7 +8,8 @@ namespace Spine.Unity
 {
     /// <summary>
     /// Placeholder skeleton data: every animation asked for exists and lasts one second, with no
-    /// keyed events; the skeleton has a root bone and a "main_body" bone at the origin.
+    /// keyed events; the skeleton has a root bone and the "main_body" and "water_point" bones the
+    /// game looks up by name, at the origin.
     /// </summary>
     public class SkeletonDataAsset : UnityEngine.Object
     {
@@ -20,7 +21,7 @@ namespace Spine.Unity
         static BoneData[] MakeBones()
         {
             var root = new BoneData { name = "root" };
-            return new[] { root, new BoneData { name = "main_body", parent = root } };
+            return new[] { root, new BoneData { name = "main_body", parent = root }, new BoneData { name = "water_point", parent = root } };
         }
 
         internal static SkeletonDataAsset Or(SkeletonDataAsset asset) => asset != null ? asset : Placeholder;

@@ -12,6 +12,7 @@ namespace UnityEngine.UI.Extensions
         internal readonly MonoBehaviour _Owner;
         float _DragStartX;
         internal int Current;
+        internal bool LaysOutPages; // ScrollSnap: its content's layout group puts the pages one page width apart
 
         internal SnapPager(MonoBehaviour owner) { _Owner = owner; }
 
@@ -59,6 +60,9 @@ namespace UnityEngine.UI.Extensions
         {
             int count = Count;
             Current = count > 0 ? Mathf.Clamp(page, 0, count - 1) : Mathf.Max(0, page);
+            Transform content = Content;
+            for (int i = 0, k = 0; LaysOutPages && i < content.childCount; i++)
+                if (content.GetChild(i).gameObject.activeSelf) content.GetChild(i).localPosition = new Vector3(k++ * Width, 0f, 0f);
             Content.localPosition = Anchors()[Current];
         }
 
@@ -94,7 +98,7 @@ namespace UnityEngine.UI.Extensions
     {
         SnapPager _Pager;
 
-        SnapPager Pager => _Pager != null && _Pager._Owner == this ? _Pager : _Pager = new SnapPager(this);
+        SnapPager Pager => _Pager != null && _Pager._Owner == this ? _Pager : _Pager = new SnapPager(this) { LaysOutPages = true };
 
         public int CurrentPage() => Pager.Current;
         public void ChangePage(int page) => Pager.GoTo(page);

@@ -3,7 +3,9 @@
 // Control surface:
 //   event Action OnFrame                      raised each frame after Update, coroutines and LateUpdate (tweens, Spine tick here)
 //   float FrameStep = 1/30                    the host's fixed step in seconds
-//   void Step()                               one frame
+//   void Step()                               one frame; queued task continuations (see Do) run first
+//   void Do(Action action)                    runs host/test work as the main thread: TaskScheduler.Current is the main-thread
+//                                             scheduler, so ContinueWith continuations run at the next frame's start (frames run so too)
 //   void Run(float seconds)                   frames until that much unscaled time passed
 //   void RegisterScene(name, params Type[] roots) / RegisterScene(name, Type[] roots, Action<Scene> afterBuild)
 //                                             a root GameObject named after each type carrying it; built, wired, afterBuild, then Awake in order
@@ -85,11 +87,16 @@ namespace UnityEngine
             for (int i = 0; i < frames && !QuitRequested; i++) Step();
         }
 
-        public static void Step()
+        public static void Do(Action action) => MainThread.Scheduler.Run(action);
+
+        public static void Step() => MainThread.Scheduler.Run(Frame);
+
+        static void Frame()
         {
             try
             {
                 Time.Advance(FrameStep);
+                MainThread.Scheduler.Drain();
                 if (_pendingScene != null) { string s = _pendingScene; _pendingScene = null; SwitchScene(s); }
                 foreach (AsyncOperation op in _ops.ToArray()) if (op.Advance()) _ops.Remove(op);
 
@@ -236,7 +243,7 @@ namespace UnityEngine
             foreach (GameObject root in Roots()) Lifecycle.DestroyTree(root);
             _live.Clear(); _tracked.Clear(); _pendingDestroy.Clear(); _ops.Clear(); _seen.Clear();
             _scenes.Clear(); _prefabs.Clear(); _hints.Clear(); Resources.Forget(null);
-            Scheduler.Clear(); Time.Reset(); Input.Reset();
+            Scheduler.Clear(); MainThread.Scheduler.Clear(); Time.Reset(); Input.Reset();
             _pendingScene = null; ActiveScene = default; OpenedURL = null; QuitRequested = false;
         }
     }
