@@ -4,7 +4,7 @@ using System;
 /// One tournament (daily or weekly) as saved with the player data.
 /// </summary>
 [Serializable]
-public class TournamentEventData
+public struct TournamentEventData
 {
 	public bool IsJoining;
 	/// <summary>

@@ -4,34 +4,12 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
-// Every test drives the one static engine, so none run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// The Menu's debug win/lose panel (job 35) on the saved profile, and the circle physics test
 /// scene (job 36), both as the host registers them.
 /// </summary>
-[Collection("Engine")]
-public class DebugAndTestScenesTests : IDisposable
+public class DebugAndTestScenesTests : EngineTest
 {
-    private readonly string _SaveFolder;
-
-    public DebugAndTestScenesTests()
-    {
-        Engine.Reset();
-        Engine.ResourcesRoot = FindResourcesRoot();
-        _SaveFolder = Path.Combine(Path.GetTempPath(), "debug-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(_SaveFolder);
-        Engine.PersistentDataPath = _SaveFolder;
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-        Engine.PersistentDataPath = null;
-        Directory.Delete(_SaveFolder, true);
-    }
-
     [Fact]
     public void DebugWinRaisesLoseLowersAndDeleteRecreatesTheProfile()
     {
@@ -56,9 +34,9 @@ public class DebugAndTestScenesTests : IDisposable
         Assert.Equal(won.Money, lost.Money);
 
         OpenMenu();
-        File.WriteAllText(Path.Combine(_SaveFolder, "extra"), "x");
+        File.WriteAllText(Path.Combine(SaveFolder, "extra"), "x");
         UnityEngine.Object.FindObjectOfType<MenuTestWinLoseDebug>().OnDeleteDataTouch();
-        Assert.False(File.Exists(Path.Combine(_SaveFolder, "extra")));
+        Assert.False(File.Exists(Path.Combine(SaveFolder, "extra")));
         SavedPlayerData fresh = Quit();
         Assert.NotEqual(start.PlayerID, fresh.PlayerID);
         Assert.StartsWith("Guest_", fresh.PlayerName);
@@ -114,12 +92,5 @@ public class DebugAndTestScenesTests : IDisposable
     {
         Engine.Reset();
         return (SavedPlayerData)GameDataHelper.LoadPlayerData();
-    }
-
-    private static string FindResourcesRoot([CallerFilePath] string sourceFile = "")
-    {
-        for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(sourceFile)); dir != null; dir = dir.Parent)
-            if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources"))) return Path.Combine(dir.FullName, "Assets", "Resources");
-        throw new DirectoryNotFoundException("Assets/Resources");
     }
 }

@@ -11,20 +11,12 @@ using Xunit;
 /// The design-data asset built from Assets/Resources/DesignData/tables: every sheet loads with its
 /// table's row count, and the lookups the game rests on return the rows it expects.
 /// </summary>
-[Collection("Engine")]
-public class DesignDataTests : IDisposable
+public class DesignDataTests : EngineTest
 {
     public DesignDataTests()
     {
-        Engine.Reset();
-        Engine.ResourcesRoot = FindResourcesRoot();
         new GameObject("GameDesignDataController").AddComponent<GameDesignDataController>();
         DesignHelper.LoadAIDesignData();
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
     }
 
     [Fact]
@@ -153,15 +145,5 @@ public class DesignDataTests : IDisposable
         Assert.Equal(new[] { MINI_MAP.HOLLY, MINI_MAP.ICE, MINI_MAP.SMUG, MINI_MAP.VOLCANO }, maps.Select(map => map.ID));
         Assert.Equal(0, DesignHelper.GetDesignMapMoney(MINI_MAP.HOLLY));
         Assert.Equal(maps[3].GemCost, DesignHelper.GetDesignMapMoney(MINI_MAP.VOLCANO));
-    }
-
-    private static string FindResourcesRoot([CallerFilePath] string sourceFile = "")
-    {
-        for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(sourceFile)); dir != null; dir = dir.Parent)
-        {
-            string resources = Path.Combine(dir.FullName, "Assets", "Resources");
-            if (Directory.Exists(resources)) return resources;
-        }
-        throw new DirectoryNotFoundException("Assets/Resources");
     }
 }

@@ -5,6 +5,9 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
+// Every test drives the one static engine, so none run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Base of the tests that run the game on the engine stand-in: a fresh engine, the repository's
 /// Assets/Resources, a temporary save folder, and the log kept so that script errors fail a test.

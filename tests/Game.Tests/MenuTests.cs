@@ -11,32 +11,13 @@ using Xunit;
 /// the profile (job 2), the tabs (job 4), the pending battle bonus (job 22) and the version check
 /// (job 30).
 /// </summary>
-[Collection("Engine")]
-public class MenuTests : IDisposable
+public class MenuTests : EngineTest
 {
-    private readonly string _SaveFolder;
-    private readonly System.Collections.Generic.List<string> _Log = new System.Collections.Generic.List<string>();
-
     public MenuTests()
     {
-        Engine.Reset();
-        // Script exceptions are logged by the engine, as Unity's console does; the tests read them.
-        Engine.LogSink = message => { lock (_Log) _Log.Add(message); };
-        Engine.ResourcesRoot = FindResourcesRoot();
-        _SaveFolder = Path.Combine(Path.GetTempPath(), "menu-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(_SaveFolder);
-        Engine.PersistentDataPath = _SaveFolder;
         GAME_SETTING.GAME_MODE = GAME_MODE.TUTORIAL;
         PLAYER_SCENE_DATA.SHOW_BATTLE_LOG_IN_MENU = false;
         MenuScenes.Register();
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-        Engine.LogSink = message => Console.Out.WriteLine(message);
-        Engine.PersistentDataPath = null;
-        Directory.Delete(_SaveFolder, true);
     }
 
     [Fact]
@@ -45,7 +26,7 @@ public class MenuTests : IDisposable
         MenuController menu = StartMenu();
         SavedPlayerData profile = menu.PlayerData_GC.PlayerDataFile;
         Assert.StartsWith("Guest_", profile.PlayerName);
-        Assert.True(File.Exists(Path.Combine(_SaveFolder, "playerdata")));
+        Assert.True(File.Exists(Path.Combine(SaveFolder, "playerdata")));
         Assert.Equal(GAME_MODE.TUTORIAL, GAME_SETTING.GAME_MODE);
         Assert.Equal(profile.PlayerName, menu.MenuGUI.GetTabStartBattleGUI().PlayerNameTxt.text);
         Assert.Equal("1", menu.MenuGUI.TopGUIPanel_GC.LevelTxt.text);
@@ -119,7 +100,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void Job30_NewerRemoteVersionShowsTheUpdateDialogWhoseButtonOpensTheStore()
     {
-        string config = Path.Combine(_SaveFolder, "remote-config.json");
+        string config = Path.Combine(SaveFolder, "remote-config.json");
         File.WriteAllText(config, "{ \"GameVersion\": " + (GAME_SETTING.LASTEST_VERSION + 1) + ", \"GameUrlUpdate\": \"https://store.example/update\" }");
         Environment.SetEnvironmentVariable("FIREBASE_REMOTE_CONFIG", config);
         try
@@ -163,20 +144,5 @@ public class MenuTests : IDisposable
         SceneManager.LoadScene(SCENE_NAME.MENU);
         Engine.Run(1f);
         return MenuController.Instance;
-    }
-
-    private void AssertNoScriptErrors()
-    {
-        lock (_Log) Assert.DoesNotContain(_Log, line => line.Contains("Exception"));
-    }
-
-    private static string FindResourcesRoot([CallerFilePath] string sourceFile = "")
-    {
-        for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(sourceFile)); dir != null; dir = dir.Parent)
-        {
-            string resources = Path.Combine(dir.FullName, "Assets", "Resources");
-            if (Directory.Exists(resources)) return resources;
-        }
-        throw new DirectoryNotFoundException("Assets/Resources");
     }
 }

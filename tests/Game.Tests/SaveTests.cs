@@ -9,29 +9,14 @@ using Xunit;
 /// Saves under a temporary persistentDataPath: the profile read back by a fresh PlayerData,
 /// achievement progress and claims, and the battle log kept to its limit.
 /// </summary>
-[Collection("Engine")]
-public class SaveTests : IDisposable
+public class SaveTests : EngineTest
 {
-    private readonly string _SaveFolder;
-
     public SaveTests()
     {
-        Engine.Reset();
-        Engine.ResourcesRoot = FindResourcesRoot();
-        _SaveFolder = Path.Combine(Path.GetTempPath(), "save-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(_SaveFolder);
-        Engine.PersistentDataPath = _SaveFolder;
         GAME_SETTING.GAME_MODE = GAME_MODE.OFFLINE;
 
         new GameObject("GameDesignDataController").AddComponent<GameDesignDataController>();
         new GameObject("AchievementManagerController").AddComponent<AchievementManagerController>();
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-        Engine.PersistentDataPath = null;
-        Directory.Delete(_SaveFolder, true);
     }
 
     [Fact]
@@ -145,20 +130,5 @@ public class SaveTests : IDisposable
         return new GameObject("PlayerData").AddComponent<PlayerData>();
     }
 
-    /// <summary>
-    /// Assets/Resources of the repository this file is in (builds may put binaries elsewhere).
-    /// </summary>
-    private static string FindResourcesRoot([CallerFilePath] string sourceFile = "")
-    {
-        for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(sourceFile)); dir != null; dir = dir.Parent)
-        {
-            string resources = Path.Combine(dir.FullName, "Assets", "Resources");
-            if (Directory.Exists(resources))
-            {
-                return resources;
-            }
-        }
-        throw new DirectoryNotFoundException("Assets/Resources");
-    }
     #endregion
 }
