@@ -338,6 +338,7 @@ public static class GameScenes
         { "Squirrel", new[] { typeof(SkeletonAnimation) } },
         { "Butterfly", new[] { typeof(SkeletonAnimation) } },
         { "FlyingCloud", new[] { typeof(SpriteRenderer) } },
+        { "GUIStartBattleManager", new[] { typeof(CanvasGroup) } },
     };
 
     // Script, or Owner.Field, -> components of a child object found below it.

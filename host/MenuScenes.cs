@@ -27,6 +27,9 @@ public static class MenuScenes
         Engine.Hint(typeof(CardTabGUIController), "EquippedSlotCanvasGroups", 5, typeof(CanvasGroup));
         Engine.Hint(typeof(XpTomeBookDialog), "Slots", 5, typeof(XpTomeBookSlot));
         Engine.Hint(typeof(TrophyTomeBookDialog), "Slots", 5, typeof(TrophyTomeBookSlot));
+        // Each side's five cards in a battle history entry.
+        Engine.Hint(typeof(BattleContentLogSlot), "PlayerEquippmentImgs", 5, typeof(Image));
+        Engine.Hint(typeof(BattleContentLogSlot), "EnemyEquippmentImgs", 5, typeof(Image));
         // One per VIP tier of the daily reward.
         Engine.Hint(typeof(DailyRewardDialogController), "VipDisplayEffects", DAILY_VIP_TIERS, typeof(ParticleSystem));
         Engine.Hint(typeof(DailyRewardDialogController), "VipProcessCores", DAILY_VIP_TIERS, typeof(RectTransform));
@@ -259,9 +262,12 @@ public static class MenuScenes
         var templates = new List<GameObject>();
         var owners = new List<Component>();
         foreach (GameObject root in scene.GetRootGameObjects()) owners.AddRange(root.GetComponentsInChildren<Component>(true));
-        foreach (Component owner in owners)
+        // The templates' own prefab fields too (an effect a shop slot spawns), as they are met.
+        for (int k = 0; k < owners.Count; k++)
         {
+            Component owner = owners[k];
             if (owner == null || owner is Transform) continue;
+            int made = templates.Count;
             for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -275,6 +281,7 @@ public static class MenuScenes
                     else if (typeof(Object).IsAssignableFrom(f.FieldType))
                         f.SetValue(owner, ToTemplate(owner, t, f.Name, f.FieldType, f.GetValue(owner), templates));
                 }
+            for (int i = made; i < templates.Count; i++) owners.AddRange(templates[i].GetComponentsInChildren<Component>(true));
         }
         return templates;
     }

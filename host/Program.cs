@@ -36,6 +36,8 @@ static class Program
         TestScenes.Register();
         MenuScenes.Register();
         GameScenes.Register();
+        ReplayScenes.Register();
+        TutorialScenes.Register();
         Engine.Do(() => Engine.LoadScene(first));
 
         TextReader input = script != null ? File.OpenText(script) : Console.In;
@@ -113,8 +115,9 @@ static class Program
         Engine.Step();
     }
 
-    static Type FindType(string name) =>
-        AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name || t.FullName == name);
+    // Engine objects first (System.Resources.ResourceManager is not the game's).
+    static Type FindType(string name) => AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+        .Where(t => t.Name == name || t.FullName == name).OrderBy(t => typeof(Object).IsAssignableFrom(t) ? 0 : 1).FirstOrDefault();
 
     // An object on screen by name or path end ("#n": the n-th in screen order), else the object of the first active component of that type.
     static GameObject FindTarget(string name)
@@ -174,7 +177,8 @@ static class Program
     static void Print(Transform t, int depth)
     {
         GameObject go = t.gameObject;
-        string parts = string.Join(",", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name + (c is CanvasGroup g && g.alpha != 1f ? " a=" + g.alpha.ToString("F2", Inv) : "")));
+        string parts = string.Join(",", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name + (c is CanvasGroup g && g.alpha != 1f ? " a=" + g.alpha.ToString("F2", Inv) : "")
+            + (c is AudioSource a && a.isPlaying ? " playing " + a.clip?.name + " v=" + a.volume.ToString("F2", Inv) : "")));
         string text = go.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text x && x.enabled && !string.IsNullOrEmpty(x.text) ? " \"" + x.text + "\"" : "";
         Console.WriteLine(new string(' ', depth * 2) + go.name + (parts.Length > 0 ? " [" + parts + "]" : "") + text);
     }

@@ -219,6 +219,7 @@ public class MenuController : PineGameObject
     {
         GAME_SETTING.GAME_MODE = GAME_MODE.ONLINE;
         PrepareBattleData();
+        NetworkManager.Instance.StartMatchMaking();
     }
 
     public void CancelFindingMatch()

@@ -98,7 +98,7 @@ public class ReplayBattleController : PineGameObject
                 pipeCommandJSON = null;
             }
             KeyFrameIndex++;
-            yield return new WaitForEndOfFrame();
+            if (Time.timeScale < 2f || KeyFrameIndex % 2 == 0) yield return new WaitForEndOfFrame(); // x2: two recorded frames per rendered frame
         }
         ReviewBtnController.gameObject.SetActive(false);
         // Lets the battle finish visually before the statistics screen or exit.

@@ -223,9 +223,25 @@ public static class PhotonNetwork
     internal static PhotonPlayer FindPlayer(int id) =>
         room != null && room.Players.TryGetValue(id, out PhotonPlayer p) ? p : null;
 
+    static readonly Stopwatch _WallClock = new Stopwatch();
+    static double _PacedFrom;
+
+    /// <summary>
+    /// While connected, frames keep to the wall clock, as on a device: two processes playing together
+    /// then agree on how long a second is. A frame late by more than 0.25 s is not caught up.
+    /// </summary>
+    static void Pace()
+    {
+        if (_Conn == null) { _WallClock.Reset(); return; }
+        double ahead = (Time.unscaledTime - _PacedFrom) - _WallClock.Elapsed.TotalSeconds;
+        if (!_WallClock.IsRunning || ahead < -0.25) { _WallClock.Restart(); _PacedFrom = Time.unscaledTime; }
+        else if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+    }
+
     /// <summary>Runs on the main thread each frame: applies what arrived and calls the callbacks.</summary>
     static void Dispatch()
     {
+        Pace();
         for (int n = _Inbox.Count; n > 0 && _Inbox.TryDequeue(out var item); n--)
         {
             if (item.conn != null && item.conn != _Conn) continue;   // from a connection closed since

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static BattleDriver;
 
 /// <summary>
 /// The offline battle against the AI on the engine loop: Menu and GameScene as the host registers
@@ -15,9 +16,6 @@ using Xunit;
 [Collection("Engine")]
 public class BattleTests : IDisposable
 {
-    // The deploy bar (CardTouchTrigger) and a spot on the home side of the road, in screen pixels.
-    private static readonly Vector2 FieldSpot = new Vector2(487, 425);
-
     private readonly string _SaveFolder;
     private readonly List<string> _Log = new List<string>();
 
@@ -233,76 +231,6 @@ public class BattleTests : IDisposable
     #endregion
 
     #region Helpers
-    /// <summary>
-    /// A player past both tutorials presses the offline battle button in the menu; returns once the
-    /// intro has played and the battle is live.
-    /// </summary>
-    private static void StartBattle()
-    {
-        Engine.LoadScene(SCENE_NAME.MENU);
-        PlayerData.Instance.LoadPlayerData();
-        PlayerData.Instance.PlayerDataFile.IsPassedMenuTutorial = true;
-        PlayerData.Instance.PlayerDataFile.IsPassedGamePlayTutorial = true;
-        PlayerData.Instance.SavePlayerData();
-        Engine.Run(1f);
-        Press<StartBattleTabGUI>(tab => tab.OnBtnStartBattleOfflinePressed());
-        for (int i = 0; i < 30 * 20 && !IsBattleLive(); i++) Engine.Step();
-        Assert.True(IsBattleLive());
-    }
-
-    private static bool IsBattleLive()
-    {
-        GameManagerController game = GameManagerController.Instance;
-        return game != null && game.Client_GC.HomeKingdom != null && game.Client_GC.HomeKingdom.UpgradeManager.Running;
-    }
-
-    private static ServerKingdom ServerHome() => GameManagerController.Instance.NetworkServer_GC.HostGameManager.GetKingdom(GameManagerController.Instance.Client_GC.GetClientID());
-
-    private static GUISlot Card(int index) => GUIController.Instance.EquippedSlots[0].Slots[index];
-
-    /// <summary>The finger goes down on the card, drags it onto the field and lifts.</summary>
-    private static void DeployCard(int index)
-    {
-        Vector2 card = new Vector2(CardTouchTrigger.FIRST_X + index * CardTouchTrigger.STEP_X, CardTouchTrigger.HOME_Y);
-        void Frame(Vector2 position, TouchPhase phase)
-        {
-            Input.SetTouches(new Touch { fingerId = 0, position = position, phase = phase, tapCount = 1 });
-            Engine.Step();
-        }
-        Frame(card, TouchPhase.Began);
-        for (int i = 1; i <= 10; i++) Frame(Vector2.Lerp(card, FieldSpot, i / 10f), TouchPhase.Moved);
-        Frame(FieldSpot, TouchPhase.Ended);
-        Input.SetTouches();
-        Engine.Step();
-    }
-
-    /// <summary>
-    /// A swordman team is deployed, then the bot's wall and castle fall to it on the server.
-    /// </summary>
-    private static void WinBattle()
-    {
-        ClientKingdom home = GameManagerController.Instance.Client_GC.HomeKingdom;
-        home.StaminaManager.SetCurrentStamina(home.StaminaManager.GetMaxStamina());
-        DeployCard(0);
-        Engine.Run(0.5f);
-        ServerTeamSoldier team = ServerHome().TeamSoldiers.Last();
-        ServerKingdom bot = GameManagerController.Instance.NetworkServer_GC.HostGameManager.GetKingdom(AIManager.Instance.ClientID);
-        foreach (ServerPillar pillar in new[] { bot.GetWallPillar(), bot.GetMainPillar() })
-        {
-            pillar.Injure(pillar.MaxHp, true, SOLDIER_RACE.HUMAN, SOLDIER_CLASS.SWORDMAN, home.ClientID, team.TeamID, 0, -1);
-            Engine.Run(0.5f);
-        }
-        for (int i = 0; i < 30 * 5 && !GameManagerController.Instance.IsCompleteBattle; i++) Engine.Step();
-    }
-
-    /// <summary>Calls a live component's handler as its button would.</summary>
-    private static void Press<T>(Action<T> handler) where T : UnityEngine.Object
-    {
-        T owner = UnityEngine.Object.FindObjectOfType<T>();
-        Assert.NotNull(owner);
-        handler(owner);
-    }
-
     private static string FindResourcesRoot([CallerFilePath] string sourceFile = "")
     {
         for (var dir = new DirectoryInfo(Path.GetDirectoryName(sourceFile)); dir != null; dir = dir.Parent)

@@ -101,10 +101,17 @@ public class DesignDataTests : EngineTest
             CharacterSoldierKind[] team = new CharacterSoldierKind[5];
             DesignHelper.GetDesignReadyTeam(ref team, level);
             Assert.All(team, kind => Assert.Contains(kind, ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS));
+            // Every deck the bot can take holds a HIGH_ATTACK unit (its rush phase picks one): a
+            // ready team, or the pool deck, whose first card counters the player's first card.
+            Assert.Contains(team, kind => IsHighAttack(kind));
+            List<CharacterSoldierKind> pool = DesignHelper.GetDesignBonusCharacterByLevel(level);
+            if (pool.Count == 5) Assert.Contains(pool, kind => IsHighAttack(kind));
+            else Assert.All(ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS, card =>
+                Assert.True(IsHighAttack(DesignHelper.GetDesignAICounterSoldier(card).First(counter => pool.Exists(kind => kind.SoldierClass == counter.SoldierClass))), card.SoldierClass.ToString()));
         }
         CharacterSoldierKind gunner = new CharacterSoldierKind(SOLDIER_RACE.HUMAN, SOLDIER_CLASS.GUNNER);
         Assert.Contains(new CharacterSoldierKind(SOLDIER_RACE.HUMAN, SOLDIER_CLASS.CAVALRY), DesignHelper.GetDesignAICounterSoldier(gunner));
-        Assert.Equal(new[] { AI_SOLDIER_BATTLE_TYPE.SUPPORT, AI_SOLDIER_BATTLE_TYPE.DEFEND }, DesignHelper.GetDesignAISoldierBattleType(SOLDIER_CLASS.GUNNER));
+        Assert.Equal(new[] { AI_SOLDIER_BATTLE_TYPE.SUPPORT, AI_SOLDIER_BATTLE_TYPE.DEFEND, AI_SOLDIER_BATTLE_TYPE.HIGH_ATTACK }, DesignHelper.GetDesignAISoldierBattleType(SOLDIER_CLASS.GUNNER));
         Assert.NotEmpty(DesignHelper.GetDesignAIPositionTarget(gunner));
 
         LocalizationManager localization = new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
@@ -146,4 +153,6 @@ public class DesignDataTests : EngineTest
         Assert.Equal(0, DesignHelper.GetDesignMapMoney(MINI_MAP.HOLLY));
         Assert.Equal(maps[3].GemCost, DesignHelper.GetDesignMapMoney(MINI_MAP.VOLCANO));
     }
+
+    private static bool IsHighAttack(CharacterSoldierKind kind) => DesignHelper.GetDesignAISoldierBattleType(kind.SoldierClass).Contains(AI_SOLDIER_BATTLE_TYPE.HIGH_ATTACK);
 }

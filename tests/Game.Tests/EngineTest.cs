@@ -21,6 +21,8 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        // The game itself may switch logging off (the level-5 AI does); each test starts with it on.
+        Debug.unityLogger.logEnabled = true;
         Engine.LogSink = message => { lock (Log) Log.Add(message); };
         Engine.ResourcesRoot = FindResourcesRoot();
         SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));

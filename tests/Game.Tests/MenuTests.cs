@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -119,16 +118,11 @@ public class MenuTests : EngineTest
     }
 
     /// <summary>
-    /// Loads Menu and runs its start; the remote config answers on another thread, which is
-    /// waited for in real time before the menu's frames go on.
+    /// Loads Menu and runs its start (the remote config answers on the main thread a frame later).
     /// </summary>
     private static MenuController StartMenu()
     {
         Engine.LoadScene(SCENE_NAME.MENU);
-        Engine.Step();
-        Engine.Step();
-        RemoteConfigController remoteConfig = FirebaseModuleManagerController.Instance.RemoteConfig_GC;
-        for (int i = 0; i < 200 && !remoteConfig.IsFetchSuccessful; i++) Thread.Sleep(10);
         Engine.Run(1f);
         return MenuController.Instance;
     }
