@@ -60,8 +60,7 @@ public class TutorialTests : EngineTest
         Assert.Equal("FFAI", bot.name);
 
         // The queen's intro ends with the bot's swordman on its side of the road, then the hand
-        // leads each card onto its mark: giant, swordman, huntress (twice when the first lands
-        // alone).
+        // leads each card onto its mark: giant, swordman, huntress twice.
         TutorialGameplayController tutorial = TutorialGameplayController.Instance;
         RunUntil(() => tutorial.DeployTutClass == SOLDIER_CLASS.GIANT, 30f);
         ServerKingdom botKingdom = GameManagerController.Instance.NetworkServer_GC.HostGameManager.GetKingdom(AIManager.Instance.ClientID);
@@ -71,9 +70,9 @@ public class TutorialTests : EngineTest
         DeployTutorialCard();
         RunUntil(() => tutorial.DeployTutClass == SOLDIER_CLASS.HUNTRESS, 30f);
         DeployTutorialCard();
-        RunUntil(() => tutorial.IsInUpgradeStep() || tutorial.IsInTutDeploySecoundHuntress(), 10f);
+        RunUntil(() => tutorial.IsInTutDeploySecoundHuntress(), 10f);
         Engine.Run(0.5f);
-        if (tutorial.IsInTutDeploySecoundHuntress() && !tutorial.IsDoneStepSecondHuntress) DeployTutorialCard();
+        DeployTutorialCard();
 
         // Units wait for the upgrade, which the hand points at.
         RunUntil(() => tutorial.IsInUpgradeStep(), 30f);
