@@ -146,6 +146,8 @@ public static class GameScenes
 
         // The host role's debug text and the host takeover helper.
         game.NetworkServer_GC.gameObject.AddComponent<FakingHostHelper>();
+        // The lag spinner of an online battle shows from an average ping of 200 ms (its inspector range is 150-300).
+        game.NetworkNotification_GC.LIMIT_TO_SHOW = 200;
 
         foreach (GameObject root in scene.GetRootGameObjects()) Furnish(root, false);
         PrefabFieldsToTemplates(scene);

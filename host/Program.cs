@@ -38,6 +38,7 @@ static class Program
         GameScenes.Register();
         ReplayScenes.Register();
         TutorialScenes.Register();
+        OnlineScenes.Register();
         Engine.Do(() => Engine.LoadScene(first));
 
         TextReader input = script != null ? File.OpenText(script) : Console.In;

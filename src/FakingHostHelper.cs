@@ -35,6 +35,7 @@ public class FakingHostHelper : PineGameObject
 
     private void CloneTeams(ServerKingdom cloningKingdom, ClientKingdom kingdom)
     {
+        cloningKingdom.TeamSoldiers.Clear(); // the new kingdom's own bowmen: the client's are cloned below
         for (int i = 0, length = kingdom.Army.Count; i < length; i++)
         {
             ClientTeamSoldier teamSoldier = kingdom.Army[i];

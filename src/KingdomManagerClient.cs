@@ -13,7 +13,7 @@ public class KingdomManagerClient : PineGameObject
     private ClientKingdom _Kingdom;
     private GameObject _SelectCharacter;
     public uint KeyFrameIndex { private get; set; }
-    public Vector3 WorldScale { get; private set; }
+    public Vector3 WorldScale { get; set; }
     public TimeMananger BattleTimeManager { get; private set; }
 
     public ClientKingdom HomeKingdom

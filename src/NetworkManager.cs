@@ -264,10 +264,37 @@ public class NetworkManager : PineGameObject
             Debug.Log("<>===### Host left, this client takes over the host");
             server.SetUpHostServerGameManager(NETWORK_ROLE.HOST);
             game.BuildNewClientHost();
+            ResumeBattleOnNewHost(game);
         }
         else
         {
             Debug.Log("<>===### Opponent left, the host plays on");
+        }
+    }
+
+    /// <summary>
+    /// The rebuilt host is this side's view of the battle, where (as on any host) this player's
+    /// kingdom is on the left, so from now on the field is not mirrored for the server's positions.
+    /// Its kingdoms fight on: bowmen, cannon, stamina and upgrades run, and the teams that had
+    /// landed march again.
+    /// </summary>
+    private void ResumeBattleOnNewHost(GameManagerController game)
+    {
+        game.Client_GC.WorldScale = Vector3.one;
+        game.NetworkServer_GC.RoleDebugText.text = NETWORK_ROLE.HOST + " (took over)";
+        HostServerGameManager host = game.NetworkServer_GC.HostGameManager;
+        foreach (ServerKingdom kingdom in host.ServerKingdoms)
+        {
+            kingdom.StartBattle();
+            kingdom.StaminaManager.StartRunning();
+            kingdom.UpgradeManager.StartRunning();
+            foreach (ClientTeamSoldier team in game.Client_GC.GetKingdom(kingdom.ClientID).Army)
+            {
+                if (team.State != TEAM_STATE.DEPLOY && team.TeamBestJob != SOLDIER_CLASS.BOW_MAN)
+                {
+                    host.ExcuteCommand(new Command(COMMAND_ID.DEPLOY_COMPLETE, new object[] { kingdom.ClientID, team.TeamID }));
+                }
+            }
         }
     }
 

@@ -250,7 +250,7 @@ public class ServerKingdom
         // army index.
         teamSoldier.Initialize(teamData, LayerMask.NameToLayer("Team" + (this.KingdomID + 1)), this.KingdomID);
         this.TeamSoldiers.Add(teamSoldier);
-        this.TeamCount += 1;
+        this.TeamCount = Mathf.Max(this.TeamCount, teamData.TeamID) + 1; // a cloned team keeps its ID
     }
 
     /// <summary>

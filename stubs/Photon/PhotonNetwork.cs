@@ -17,7 +17,8 @@ using Debug = UnityEngine.Debug;
 /// The relay address comes from PHOTON_RELAY_HOST (default 127.0.0.1) and PHOTON_RELAY_PORT
 /// (default 5055). If nothing listens there and the address is loopback, this process starts the
 /// relay itself, so the first of two host processes hosts it. A reader thread queues what the relay
-/// sends; state changes, PUN callbacks and RPCs run on the main thread on Engine.OnFrame.
+/// sends; state changes, PUN callbacks and RPCs run on the main thread on Engine.OnFrame, where,
+/// while connected, the frames are also paced to the wall clock.
 /// </summary>
 public static class PhotonNetwork
 {
