@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static SceneParts;
 
 public static class GameScenes
 {
@@ -98,7 +99,7 @@ public static class GameScenes
     /// </summary>
     public static void SetUpBattleScene(Scene scene)
     {
-        GameManagerController game = Find<GameManagerController>(scene);
+        GameManagerController game = Find<GameManagerController>(scene.GetRootGameObjects());
 
         // The field's box collider (the deploy area is kept inside it) and its limits.
         FieldController field = game.Field_GC;
@@ -150,11 +151,11 @@ public static class GameScenes
         game.NetworkNotification_GC.LIMIT_TO_SHOW = 200;
 
         foreach (GameObject root in scene.GetRootGameObjects()) Furnish(root, false);
-        PrefabFieldsToTemplates(scene);
+        PrefabFieldsToTemplates(scene, template => Furnish(template));
 
         // The bot's deploy spots (it plays the right side): in front of its wall, behind it once
         // the wall is down, its front line, the middle, and its archers' spots behind the wall.
-        AIManager ai = Find<AIManager>(scene);
+        AIManager ai = Find<AIManager>(scene.GetRootGameObjects());
         foreach (FrontierAI_P4 level in new FrontierAI_P4[] { ai.AI_Level_1_Prefab, ai.AI_Level_2_Prefab, ai.AI_Level_3_Prefab, ai.AI_Level_4_Prefab, ai.AI_Level_5_Prefab })
         {
             level.AFTER_CASTLE_RIGHT_POSITION = new Vector3(2f, 0.5f, 0);
@@ -162,41 +163,6 @@ public static class GameScenes
             level.AFTER_CASTLE_LEFT_POSITION = new Vector3(1f, 0.5f, 0);
             level.CENTER_POSITION = new Vector3(0, 0.5f, 0);
             level.RangerDefendPositions = new[] { new Vector3(3.6f, 1.2f, 0), new Vector3(3.6f, -0.2f, 0), new Vector3(4.2f, 0.5f, 0) };
-        }
-    }
-
-    static T Find<T>(Scene scene) where T : Component
-    {
-        foreach (GameObject root in scene.GetRootGameObjects())
-            if (root.GetComponentInChildren<T>(true) is T found) return found;
-        return null;
-    }
-
-    /// <summary>
-    /// Inspector references to prefabs (fields named ...Prefab...) point at assets, not at scene
-    /// objects: the children wiring made for them become templates, out of the scene.
-    /// </summary>
-    static void PrefabFieldsToTemplates(Scene scene)
-    {
-        var owners = new List<Component>();
-        foreach (GameObject root in scene.GetRootGameObjects()) owners.AddRange(root.GetComponentsInChildren<Component>(true));
-        foreach (Component owner in owners)
-        {
-            if (owner == null || owner is Transform) continue;
-            for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.Name.Contains("Prefab") || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
-                    GameObject child = f.GetValue(owner) switch { Component c => c ? c.gameObject : null, GameObject g => g, _ => null };
-                    if (child == null || child.transform.parent != owner.transform || child.name != f.Name) continue;
-                    string path = "Prefabs/Scene/" + t.Name + "/" + f.Name;
-                    Type[] parts = Array.ConvertAll(child.GetComponents<Component>(), c => c.GetType());
-                    Engine.RegisterPrefab(path, Array.FindAll(parts, p => p != typeof(Transform) && p != typeof(RectTransform)));
-                    GameObject template = Resources.Load<GameObject>(path);
-                    Furnish(template);
-                    f.SetValue(owner, f.FieldType == typeof(GameObject) ? template : template.GetComponent(f.FieldType));
-                    Object.DestroyImmediate(child);
-                }
         }
     }
     #endregion

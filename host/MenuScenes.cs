@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static SceneParts;
 
 public static class MenuScenes
 {
@@ -234,77 +235,5 @@ public static class MenuScenes
         return part;
     }
     #endregion
-
-    static T Find<T>(List<GameObject> all) where T : Component => FindAll<T>(all)[0];
-
-    static List<T> FindAll<T>(List<GameObject> all) where T : Component
-    {
-        var found = new List<T>();
-        foreach (GameObject root in all) found.AddRange(root.GetComponentsInChildren<T>(true));
-        return found;
-    }
-
-    // Adds a companion component C to every object carrying T.
-    static void AddTo<T, C>(List<GameObject> all) where C : Component
-    {
-        foreach (GameObject root in all)
-            foreach (T owner in root.GetComponentsInChildren<T>(true))
-                if ((owner as Component).GetComponent<C>() == null) (owner as Component).gameObject.AddComponent<C>();
-    }
-
-    /// <summary>
-    /// Inspector references to prefabs (fields named ...Prefab..., single or arrays) point at assets,
-    /// not at scene objects: the children wiring made for them become templates, out of the scene,
-    /// keeping the plain values set on them here.
-    /// </summary>
-    static List<GameObject> PrefabFieldsToTemplates(Scene scene)
-    {
-        var templates = new List<GameObject>();
-        var owners = new List<Component>();
-        foreach (GameObject root in scene.GetRootGameObjects()) owners.AddRange(root.GetComponentsInChildren<Component>(true));
-        // The templates' own prefab fields too (an effect a shop slot spawns), as they are met.
-        for (int k = 0; k < owners.Count; k++)
-        {
-            Component owner = owners[k];
-            if (owner == null || owner is Transform) continue;
-            int made = templates.Count;
-            for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.Name.Contains("Prefab")) continue;
-                    if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
-                    {
-                        var items = (Array)f.GetValue(owner);
-                        for (int i = 0; items != null && i < items.Length; i++)
-                            items.SetValue(ToTemplate(owner, t, f.Name + i, f.FieldType.GetElementType(), items.GetValue(i), templates), i);
-                    }
-                    else if (typeof(Object).IsAssignableFrom(f.FieldType))
-                        f.SetValue(owner, ToTemplate(owner, t, f.Name, f.FieldType, f.GetValue(owner), templates));
-                }
-            for (int i = made; i < templates.Count; i++) owners.AddRange(templates[i].GetComponentsInChildren<Component>(true));
-        }
-        return templates;
-    }
-
-    static object ToTemplate(Component owner, Type ownerType, string name, Type type, object value, List<GameObject> templates)
-    {
-        GameObject child = value switch { Component c => c ? c.gameObject : null, GameObject g => g, _ => null };
-        if (child == null || child.transform.parent != owner.transform || child.name != name) return value;
-        string path = "Prefabs/Scene/" + ownerType.Name + "/" + name;
-        Component[] parts = child.GetComponents<Component>();
-        Engine.RegisterPrefab(path, Array.ConvertAll(Array.FindAll(parts, p => !(p is Transform)), p => p.GetType()));
-        GameObject template = Resources.Load<GameObject>(path);
-        templates.Add(template);
-        foreach (Component part in parts)
-        {
-            if (part is Transform) continue;
-            Component copy = template.GetComponent(part.GetType());
-            for (Type t = part.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string))) f.SetValue(copy, f.GetValue(part));
-        }
-        Object.DestroyImmediate(child);
-        return type == typeof(GameObject) ? template : template.GetComponent(type);
-    }
     #endregion
 }

@@ -3,6 +3,7 @@
 // guess (array lengths, companion components), and the prefab paths loaded as GameObject.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static SceneParts;
 
 public static class Scenes
 {
@@ -12,17 +13,9 @@ public static class Scenes
         // The splash phases fade their own CanvasGroup.
         Engine.RegisterScene(SCENE_NAME.SPLASH, new[] { typeof(SplashManagerController) }, scene =>
         {
-            AddTo<FrontSlashScreenController, CanvasGroup>(scene);
-            AddTo<BackSplashScreenController, CanvasGroup>(scene);
+            AddTo<FrontSlashScreenController, CanvasGroup>(scene.GetRootGameObjects());
+            AddTo<BackSplashScreenController, CanvasGroup>(scene.GetRootGameObjects());
         });
         #endregion
-    }
-
-    // Adds a companion component C to every object of the scene carrying T.
-    static void AddTo<T, C>(Scene scene) where C : Component
-    {
-        foreach (GameObject root in scene.GetRootGameObjects())
-            foreach (T owner in root.GetComponentsInChildren<T>(true))
-                if ((owner as Component).GetComponent<C>() == null) (owner as Component).gameObject.AddComponent<C>();
     }
 }

@@ -4,6 +4,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static SceneParts;
 
 public static class TutorialScenes
 {
@@ -29,7 +30,7 @@ public static class TutorialScenes
     static void SetUpTutorialScene(Scene scene)
     {
         // The bot: the first FrontierAI below AIManager (the level prefabs are not its children).
-        AIManager ai = Find<AIManager>(scene);
+        AIManager ai = Find<AIManager>(scene.GetRootGameObjects());
         var bot = new GameObject("FFAI");
         bot.transform.SetParent(ai.transform, false);
         bot.AddComponent<FrontierAI_Tut>().TUTORIAL_POSITION = BotDeployPosition;
@@ -37,7 +38,7 @@ public static class TutorialScenes
 
         GameScenes.SetUpBattleScene(scene);
 
-        TutorialGameplayController tutorial = Find<TutorialGameplayController>(scene);
+        TutorialGameplayController tutorial = Find<TutorialGameplayController>(scene.GetRootGameObjects());
         tutorial.DeployMarkPositions = (Vector3[])DeployMarkPositions.Clone();
         // The queen's frame on the left of the screen (the bubble opens at its top-left corner),
         // the panel over the whole screen.
@@ -47,12 +48,5 @@ public static class TutorialScenes
         gui.ParentPnl.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         gui.ParentPnl.sizeDelta = new Vector2(Screen.width, Screen.height);
         gui.BlackPnl.color = new Color(0f, 0f, 0f, 0.6f);
-    }
-
-    static T Find<T>(Scene scene) where T : Component
-    {
-        foreach (GameObject root in scene.GetRootGameObjects())
-            if (root.GetComponentInChildren<T>(true) is T found) return found;
-        return null;
     }
 }

@@ -43,14 +43,20 @@ public static class BattleDriver
     public static void DeployCard(int index)
     {
         Vector2 card = new Vector2(CardTouchTrigger.FIRST_X + index * CardTouchTrigger.STEP_X, CardTouchTrigger.HOME_Y);
+        Drag(card, FieldSpot);
+    }
+
+    /// <summary>A finger goes down at one screen point, moves to another and lifts.</summary>
+    public static void Drag(Vector2 from, Vector2 to)
+    {
         void Frame(Vector2 position, TouchPhase phase)
         {
             Input.SetTouches(new Touch { fingerId = 0, position = position, phase = phase, tapCount = 1 });
             Engine.Step();
         }
-        Frame(card, TouchPhase.Began);
-        for (int i = 1; i <= 10; i++) Frame(Vector2.Lerp(card, FieldSpot, i / 10f), TouchPhase.Moved);
-        Frame(FieldSpot, TouchPhase.Ended);
+        Frame(from, TouchPhase.Began);
+        for (int i = 1; i <= 10; i++) Frame(Vector2.Lerp(from, to, i / 10f), TouchPhase.Moved);
+        Frame(to, TouchPhase.Ended);
         Input.SetTouches();
         Engine.Step();
     }
@@ -82,4 +88,10 @@ public static class BattleDriver
         handler(owner);
     }
 
+    /// <summary>Runs frames until done holds, for that many seconds at the most.</summary>
+    public static void RunUntil(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 30 && !done(); i++) Engine.Step();
+        Assert.True(done());
+    }
 }

@@ -13,32 +13,12 @@ using static BattleDriver;
 /// them, the battle started by the menu's offline button, played through GameManagerController, the
 /// host server and the client, by touches and button presses as the player makes them.
 /// </summary>
-[Collection("Engine")]
-public class BattleTests : IDisposable
+public class BattleTests : EngineTest
 {
-    private readonly string _SaveFolder;
-    private readonly List<string> _Log = new List<string>();
-
     public BattleTests()
     {
-        Engine.Reset();
-        Engine.LogSink = line => { lock (_Log) _Log.Add(line); };
-        Engine.ResourcesRoot = FindResourcesRoot();
-        _SaveFolder = Path.Combine(Path.GetTempPath(), "battle-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(_SaveFolder);
-        Engine.PersistentDataPath = _SaveFolder;
-        Debug.unityLogger.logEnabled = true;
         MenuScenes.Register();
         GameScenes.Register();
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-        Engine.LogSink = line => Console.Out.WriteLine(line);
-        Debug.unityLogger.logEnabled = true;
-        Engine.PersistentDataPath = null;
-        Directory.Delete(_SaveFolder, true);
     }
 
     #region Jobs
@@ -198,9 +178,9 @@ public class BattleTests : IDisposable
     public void AnalyticsEventsAreLoggedAtBattleStartAndEnd()
     {
         StartBattle();
-        Assert.Contains(_Log, line => line.StartsWith("[Analytics] BATTLE_TRIPS") && line.EndsWith("START_BATTLE"));
+        Assert.Contains(Log, line => line.StartsWith("[Analytics] BATTLE_TRIPS") && line.EndsWith("START_BATTLE"));
         WinBattle();
-        Assert.Contains(_Log, line => line.StartsWith("[Analytics] BATTLE_TRIPS") && line.EndsWith("END_BATTLE"));
+        Assert.Contains(Log, line => line.StartsWith("[Analytics] BATTLE_TRIPS") && line.EndsWith("END_BATTLE"));
     }
 
     [Fact]
@@ -215,7 +195,7 @@ public class BattleTests : IDisposable
         Engine.SetPaused(false);
         Engine.Step();
         Assert.False(GameManagerController.Instance.IsCompleteBattle);
-        Assert.Contains(_Log, line => line.StartsWith("[Analytics] DAILY_USER_LEVEL"));
+        Assert.Contains(Log, line => line.StartsWith("[Analytics] DAILY_USER_LEVEL"));
 
         // Away for the stay duration (6 s in the scene; shortened here to keep the test short).
         background.STAY_BATTLE_DURATION = 1;
@@ -227,15 +207,6 @@ public class BattleTests : IDisposable
 
         Engine.Run(6f);
         Assert.Equal(SCENE_NAME.MENU, Engine.ActiveScene.name);
-    }
-    #endregion
-
-    #region Helpers
-    private static string FindResourcesRoot([CallerFilePath] string sourceFile = "")
-    {
-        for (var dir = new DirectoryInfo(Path.GetDirectoryName(sourceFile)); dir != null; dir = dir.Parent)
-            if (File.Exists(Path.Combine(dir.FullName, "Game.csproj"))) return Path.Combine(dir.FullName, "Assets", "Resources");
-        throw new DirectoryNotFoundException("Game.csproj");
     }
     #endregion
 }

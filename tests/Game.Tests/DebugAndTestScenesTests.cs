@@ -82,8 +82,7 @@ public class DebugAndTestScenesTests : EngineTest
     private static PlayerData OpenMenu()
     {
         MenuScenes.Register();
-        Engine.LoadScene(SCENE_NAME.MENU);
-        Engine.Run(1f);
+        MenuDriver.StartMenu();
         return PlayerData.Instance;
     }
 

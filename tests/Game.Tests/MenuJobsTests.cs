@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static MenuDriver;
 
 /// <summary>
 /// The menu jobs as a player does them, on the Menu scene the host registers, with a profile past
@@ -18,9 +19,7 @@ public class MenuJobsTests : EngineTest
 {
     public MenuJobsTests()
     {
-        GAME_SETTING.GAME_MODE = GAME_MODE.TUTORIAL;
-        PLAYER_SCENE_DATA.SHOW_BATTLE_LOG_IN_MENU = false;
-        MenuScenes.Register();
+        SetUpMenu();
     }
 
     public override void Dispose()
@@ -561,18 +560,14 @@ public class MenuJobsTests : EngineTest
     /// </summary>
     private static MenuController Menu(int gems = 0, Action<PlayerData> edit = null)
     {
-        Engine.LoadScene(SCENE_NAME.MENU);
-        Engine.Run(1f);
+        StartMenu();
         PlayerData player = PlayerData.Instance;
         player.PlayerDataFile.IsPassedMenuTutorial = true;
         player.PlayerDataFile.IsPassedGamePlayTutorial = true;
         player.PlayerDataFile.Money = gems;
         player.PlayerDataFile.DailyDateDayBeginTimeData = DateTime.UtcNow;
         edit?.Invoke(player);
-        player.SavePlayerData();
-        SceneManager.LoadScene(SCENE_NAME.MENU);
-        Engine.Run(1f);
-        return MenuController.Instance;
+        return RestartMenu(player);
     }
 
     private static T OpenTab<T>(MenuController menu, TAB_GUI tab) where T : TabGUI

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static MenuDriver;
 
 /// <summary>
 /// The Menu scene as the host registers it, run on the engine loop with a temporary save folder:
@@ -14,9 +15,7 @@ public class MenuTests : EngineTest
 {
     public MenuTests()
     {
-        GAME_SETTING.GAME_MODE = GAME_MODE.TUTORIAL;
-        PLAYER_SCENE_DATA.SHOW_BATTLE_LOG_IN_MENU = false;
-        MenuScenes.Register();
+        SetUpMenu();
     }
 
     [Fact]
@@ -118,25 +117,12 @@ public class MenuTests : EngineTest
     }
 
     /// <summary>
-    /// Loads Menu and runs its start (the remote config answers on the main thread a frame later).
-    /// </summary>
-    private static MenuController StartMenu()
-    {
-        Engine.LoadScene(SCENE_NAME.MENU);
-        Engine.Run(1f);
-        return MenuController.Instance;
-    }
-
-    /// <summary>
     /// A profile that has passed the menu tutorial, back in the menu (as after a battle).
     /// </summary>
     private static MenuController StartMenuPastTutorial()
     {
         MenuController menu = StartMenu();
         menu.PlayerData_GC.PlayerDataFile.IsPassedMenuTutorial = true;
-        menu.PlayerData_GC.SavePlayerData();
-        SceneManager.LoadScene(SCENE_NAME.MENU);
-        Engine.Run(1f);
-        return MenuController.Instance;
+        return RestartMenu(menu.PlayerData_GC);
     }
 }

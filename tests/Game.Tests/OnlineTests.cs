@@ -205,7 +205,7 @@ public class OnlineTests : EngineTest
     {
         // No signed-in user: the online button opens the lost-connection dialog, no search starts.
         PrepareProfile(SaveFolder, signIn: false);
-        MenuController menu = Menu();
+        MenuController menu = MenuDriver.StartMenu();
         StartBattleTabGUI tab = menu.MenuGUI.GetTabStartBattleGUI();
         tab.OnBtnStarBattleOnlinePressed();
         Engine.Run(1f);
@@ -249,7 +249,7 @@ public class OnlineTests : EngineTest
     public void Job34_GoingToTheBackgroundWhileSearchingCancelsTheSearch()
     {
         PrepareProfile(SaveFolder);
-        StartBattleTabGUI tab = Menu().MenuGUI.GetTabStartBattleGUI();
+        StartBattleTabGUI tab = MenuDriver.StartMenu().MenuGUI.GetTabStartBattleGUI();
         tab.OnBtnStarBattleOnlinePressed();
         for (int i = 0; i < 30 * 10 && !PhotonNetwork.inRoom; i++) Engine.Step();
         Assert.True(PhotonNetwork.inRoom);
@@ -292,13 +292,6 @@ public class OnlineTests : EngineTest
         Engine.PersistentDataPath = own;
     }
 
-    private static MenuController Menu()
-    {
-        Engine.LoadScene(SCENE_NAME.MENU);
-        Engine.Run(1f);
-        return MenuController.Instance;
-    }
-
     private static SavedPlayerData Saved() => PlayerData.Instance.PlayerDataFile;
 
     /// <summary>
@@ -315,7 +308,7 @@ public class OnlineTests : EngineTest
             _Other.Do("wait 1", "press StartBattleTabGUI.OnBtnStarBattleOnlinePressed", "wait 1");
             Assert.True(_Other.Has("Joined Room"));
         }
-        Menu().MenuGUI.GetTabStartBattleGUI().OnBtnStarBattleOnlinePressed();
+        MenuDriver.StartMenu().MenuGUI.GetTabStartBattleGUI().OnBtnStarBattleOnlinePressed();
         Assert.Equal(GAME_MODE.ONLINE, GAME_SETTING.GAME_MODE);
         for (int i = 0; i < 30 * 10 && !PhotonNetwork.inRoom; i++) Engine.Step();
         Assert.True(PhotonNetwork.inRoom);

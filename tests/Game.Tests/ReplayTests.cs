@@ -102,12 +102,6 @@ public class ReplayTests : EngineTest
     #region Helpers
     private static int KeyFrame() => (int)ReplayKeyFrame.GetValue(ReplayBattleController.Instance);
 
-    private static void RunUntil(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 30 && !done(); i++) Engine.Step();
-        Assert.True(done());
-    }
-
     /// <summary>
     /// What the player sees happen while the action runs, frame by frame: teams deployed (each
     /// kingdom's army, by team id and class) and pillars falling.

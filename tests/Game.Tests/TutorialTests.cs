@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static BattleDriver;
+using static MenuDriver;
 
 /// <summary>
 /// A new player's way through both tutorials on the engine loop, from a fresh save folder: the menu
@@ -22,7 +24,7 @@ public class TutorialTests : EngineTest
     [Fact]
     public void Job28_MenuTutorialIsPassedByPressingWhatEachStepHighlights()
     {
-        MenuController menu = StartMenu();
+        MenuController menu = StartMenu(2f);
         Assert.Equal(GAME_MODE.TUTORIAL, GAME_SETTING.GAME_MODE);
         Assert.True(menu.MenuGUI.CheckActiveTab(TAB_GUI.CARDS));
 
@@ -39,7 +41,7 @@ public class TutorialTests : EngineTest
         // A second start of the program: the menu opens on the battle tab, out of the tutorial.
         Engine.Reset();
         RegisterScenes();
-        menu = StartMenu();
+        menu = StartMenu(2f);
         Assert.Equal(GAME_MODE.OFFLINE, GAME_SETTING.GAME_MODE);
         Assert.True(menu.MenuGUI.CheckActiveTab(TAB_GUI.START_BATTLE));
         Assert.False(menu.MenuGUI.TutHand.gameObject.activeSelf);
@@ -49,7 +51,7 @@ public class TutorialTests : EngineTest
     [Fact]
     public void Job29_GameplayTutorialIsPlayedToItsWinAndTheMenuComesBackOutOfTutorial()
     {
-        StartMenu();
+        StartMenu(2f);
         PassMenuTutorial();
 
         // The offline button leads a player who has not played the tutorial battle to it.
@@ -121,13 +123,6 @@ public class TutorialTests : EngineTest
         TutorialScenes.Register();
     }
 
-    private static MenuController StartMenu()
-    {
-        Engine.LoadScene(SCENE_NAME.MENU);
-        Engine.Run(2f);
-        return MenuController.Instance;
-    }
-
     /// <summary>
     /// Steps 0-5 of the menu tutorial, each by pressing what it highlights: the info button of the
     /// card left to equip, the close button of its details, the card dragged onto its empty deck
@@ -180,14 +175,6 @@ public class TutorialTests : EngineTest
     /// <summary>The press of a button, on the main thread as the engine makes it.</summary>
     private static void Player(Action press) => Engine.Do(press);
 
-    private static void RunUntil(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 30 && !done(); i++) Engine.Step();
-        Assert.True(done());
-    }
-
-    private static GUISlot Card(int index) => GUIController.Instance.EquippedSlots[0].Slots[index];
-
     /// <summary>The highlighted card is dragged onto the mark the hand leads it to.</summary>
     private static void DeployTutorialCard()
     {
@@ -195,21 +182,6 @@ public class TutorialTests : EngineTest
         GUISlot card = GUIController.Instance.EquippedSlots[0].Slots.Find(slot => slot.SoldierClass == tutorial.DeployTutClass);
         Drag(card.transform.position, tutorial.GetGUIDeployMarkPostion());
         Engine.Run(0.5f);
-    }
-
-    /// <summary>A finger goes down at one screen point, moves to another and lifts.</summary>
-    private static void Drag(Vector2 from, Vector2 to)
-    {
-        void Frame(Vector2 position, TouchPhase phase)
-        {
-            Input.SetTouches(new Touch { fingerId = 0, position = position, phase = phase, tapCount = 1 });
-            Engine.Step();
-        }
-        Frame(from, TouchPhase.Began);
-        for (int i = 1; i <= 10; i++) Frame(Vector2.Lerp(from, to, i / 10f), TouchPhase.Moved);
-        Frame(to, TouchPhase.Ended);
-        Input.SetTouches();
-        Engine.Step();
     }
     #endregion
 }
