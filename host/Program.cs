@@ -4,7 +4,7 @@
 //   pointer down|up|click|begindrag|drag|enddrag|drop <object> [x y | <object at>] | type <object> <text> (into its InputField)
 //   (<object>: an object on screen by name, path end "Parent/Child" or full path "/Root/Child", "#n" for the n-th in screen order; or a component type)
 //   background <seconds> | screen | log <text> | scene <name> (load a registered scene) | quit
-// With no command at all it runs --seconds N (default 10) and prints the screen. --scene <name> starts in that scene instead of Splash.
+// With no command at all it runs --seconds N (default 10) and prints the screen (also every --every N seconds). --scene <name> starts in that scene instead of Splash.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -21,11 +21,12 @@ static class Program
     static int Main(string[] args)
     {
         string save = Environment.GetEnvironmentVariable("GAME_SAVE_DIR"), script = null, first = SCENE_NAME.SPLASH;
-        float seconds = 10f;
+        float seconds = 10f, every = 0f;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--save" && i + 1 < args.Length) save = args[++i];
             else if (args[i] == "--seconds" && i + 1 < args.Length) seconds = float.Parse(args[++i], Inv);
+            else if (args[i] == "--every" && i + 1 < args.Length) every = float.Parse(args[++i], Inv);
             else if (args[i] == "--scene" && i + 1 < args.Length) first = args[++i];
             else script = args[i];
         }
@@ -57,7 +58,12 @@ static class Program
                 Console.WriteLine("! " + line + ": " + x.GetType().Name + ": " + x.Message + " " + x.StackTrace?.Split('\n')[0].Trim());
             }
         }
-        if (!any) { Engine.Run(seconds); Screen(); }
+        if (!any)
+        {
+            for (float t = every; every > 0f && t < seconds; t += every) { Engine.Run(every); Screen(); }
+            Engine.Run(every > 0f ? seconds % every : seconds);
+            Screen();
+        }
         Engine.Reset(); // quitting destroys every object as Unity does (PlayerData saves the profile in OnDestroy)
         return 0;
     }
@@ -179,10 +185,16 @@ static class Program
     {
         GameObject go = t.gameObject;
         string parts = string.Join(",", go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name + (c is CanvasGroup g && g.alpha != 1f ? " a=" + g.alpha.ToString("F2", Inv) : "")
-            + (c is AudioSource a && a.isPlaying ? " playing " + a.clip?.name + " v=" + a.volume.ToString("F2", Inv) : "")));
+            + (c is AudioSource a && a.isPlaying ? " playing " + a.clip?.name + " v=" + a.volume.ToString("F2", Inv) : "")
+            + (c is UnityEngine.UI.Graphic gr && gr.color.a != 1f ? " a=" + gr.color.a.ToString("F2", Inv) : "")
+            + (Animation(c) is string anim ? " anim=" + anim : "")));
         string text = go.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text x && x.enabled && !string.IsNullOrEmpty(x.text) ? " \"" + x.text + "\"" : "";
-        Console.WriteLine(new string(' ', depth * 2) + go.name + (parts.Length > 0 ? " [" + parts + "]" : "") + text);
+        string scale = t.localScale.x != 1f ? " scaleX=" + t.localScale.x.ToString("F2", Inv) : "";
+        Console.WriteLine(new string(' ', depth * 2) + go.name + (parts.Length > 0 ? " [" + parts + "]" : "") + scale + text);
     }
+
+    // The animation a Spine skeleton plays on its first track.
+    static string Animation(Component c) => (c is Spine.Unity.SkeletonGraphic g ? g.AnimationState : c is Spine.Unity.SkeletonAnimation s ? s.AnimationState : null)?.GetCurrent(0)?.Animation?.Name;
 
     static bool Away(Vector3 p) => Math.Abs(p.x) >= 9999f || Math.Abs(p.y) >= 9999f;
 }
