@@ -753,6 +753,27 @@ public class DesignHelper
         gem = level <= 0 ? r.Gem_1 : level == 1 ? r.Gem_2 : r.Gem_3;
     }
 
+    /// <summary>The card whose golden avatar the achievement's treasure gives (avatar_hero); false when the cell names none.</summary>
+    public static bool GetDesignAchievementAvatarHero(int achievementID, out CharacterSoldierKind kind)
+    {
+        return ParseKind(Row(Design._Fileoverall_design._SheetAchievement._propertyDetail, x => x.id, achievementID).avatar_hero, out kind);
+    }
+
+    /// <summary>An achievement treasure item ("golden_avatar", "tome_of_knowledge_5") drawn by the achievement_treasure chances; null when none has a chance.</summary>
+    public static string GetDesignRandomAchievementTreasure()
+    {
+        var rows = Design._Filetreasure_design._Sheetachievement_treasure._propertyDetail;
+        int total = 0;
+        for (int i = 0; i < rows.Length; i++) total += Math.Max(0, rows[i].chance);
+        int roll = total > 0 ? UnityEngine.Random.Range(0, total) : -1;
+        for (int i = 0; i < rows.Length && roll >= 0; i++)
+        {
+            roll -= Math.Max(0, rows[i].chance);
+            if (roll < 0) return rows[i].item;
+        }
+        return null;
+    }
+
     /// <summary>XP multiplier of an XP tome book (XP_TOME_BOOK 0..4): 1 + Tome.xp percent.</summary>
     public static float GetXpTomeBookBonus(int tomeBookID)
     {

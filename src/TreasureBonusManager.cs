@@ -2,18 +2,18 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Opens the treasure of an achievement's last level: the golden skin of a random unlocked card
-/// that has none yet, or, once every card is golden, the highest knowledge tome book. The reward
-/// is saved in the player data; the caller shows it with the returned sprite.
+/// Opens the treasure of an achievement's last level, drawn by the achievement_treasure chances:
+/// a knowledge tome book, or the golden avatar of the achievement's avatar_hero card. Without a
+/// named card (or when it is golden already) the golden skin goes to a random unlocked card that
+/// has none yet, and once every card is golden to the highest knowledge tome book. The reward is
+/// saved in the player data; the caller shows it with the returned sprite.
 /// </summary>
 public class TreasureBonusManager : PineGameObject
 {
     public static TreasureBonusManager Instance;
 
     #region CONST
-    private static readonly string GOLDEN_SKIN_DESCRIPTION = "Golden skin";
-    private static readonly string XP_TOME_BOOK_TITLE = "Tome of knowledge";
-    private static readonly string XP_TOME_BOOK_DESCRIPTION = "+1 tome book";
+    private static readonly string TREASURE_GOLDEN_AVATAR = "golden_avatar";
     #endregion
 
     protected override void Awake()
@@ -25,10 +25,17 @@ public class TreasureBonusManager : PineGameObject
     public void UnlockTreasureAchievement(int achievementID, ref Sprite unlockedSprite, ref string unlockedTitle, ref string unlockedDescription)
     {
         SavedPlayerData playerDataFile = PlayerData.Instance.PlayerDataFile;
+        string treasure = DesignHelper.GetDesignRandomAchievementTreasure();
+        SHOP_ITEM_ID tomeID = SHOP_ITEM_ID.NONE;
+        bool isTome = treasure != null && treasure != TREASURE_GOLDEN_AVATAR && System.Enum.TryParse(treasure, true, out tomeID)
+            && tomeID >= SHOP_ITEM_ID.TOME_OF_KNOWLEDGE_1 && tomeID <= SHOP_ITEM_ID.TOME_OF_KNOWLEDGE_5;
+        XP_TOME_BOOK tomeBook = isTome ? (XP_TOME_BOOK)(tomeID - SHOP_ITEM_ID.TOME_OF_KNOWLEDGE_1) : XP_TOME_BOOK.LEVEL_5;
 
-        // Unlocked cards without a golden skin yet; one of them is picked at random.
-        List<CharacterSoldierKind> candidates = PlayerData.Instance.UnlockSoldierKinds.FindAll((CharacterSoldierKind kind) =>
-            playerDataFile.UnlockGoldenSkinTypes.FindIndex((CharacterSoldierKind golden) => (golden.SoldierRace == kind.SoldierRace && golden.SoldierClass == kind.SoldierClass)) < 0);
+        // The achievement's own card first; else unlocked cards without a golden skin yet, one picked at random.
+        CharacterSoldierKind hero;
+        List<CharacterSoldierKind> candidates = new List<CharacterSoldierKind>();
+        if (!isTome && DesignHelper.GetDesignAchievementAvatarHero(achievementID, out hero) && !HasGoldenSkin(playerDataFile, hero)) candidates.Add(hero);
+        if (!isTome && candidates.Count == 0) candidates = PlayerData.Instance.UnlockSoldierKinds.FindAll((CharacterSoldierKind kind) => !HasGoldenSkin(playerDataFile, kind));
 
         if (candidates.Count > 0)
         {
@@ -39,16 +46,21 @@ public class TreasureBonusManager : PineGameObject
 
             unlockedSprite = ResourceManager.Instance.GetSlotSprite(goldenKind.SoldierRace, goldenKind.SoldierClass, false, false, SOLDIER_SKIN_TYPE.GOLDEN);
             unlockedTitle = DesignHelper.GetDesignLanguageSoldierName(DesignHelper.GetDesignSoldierData(goldenKind.SoldierRace, goldenKind.SoldierClass).SoldierNameTxtID);
-            unlockedDescription = GOLDEN_SKIN_DESCRIPTION;
+            unlockedDescription = DesignHelper.GetDesignText(LANGUAGE_TEXT_ID.SHOP_TAB_TITLE_GOLDEN_AVATAR_ID);
         }
         else
         {
             // AddXpTomeBook saves the player file.
-            PlayerData.Instance.AddXpTomeBook(XP_TOME_BOOK.LEVEL_5, 1);
+            PlayerData.Instance.AddXpTomeBook(tomeBook, 1);
 
-            unlockedSprite = ResourceManager.Instance.GetXpTomeBookSprite(XP_TOME_BOOK.LEVEL_5);
-            unlockedTitle = XP_TOME_BOOK_TITLE;
-            unlockedDescription = XP_TOME_BOOK_DESCRIPTION;
+            unlockedSprite = ResourceManager.Instance.GetXpTomeBookSprite(tomeBook);
+            unlockedTitle = DesignHelper.GetDesignText(LANGUAGE_TEXT_ID.SHOP_TAB_TITLE_BOOK_OF_KNOWLEDGE_ID);
+            unlockedDescription = DesignHelper.GetDesignText(LANGUAGE_TEXT_ID.XP_TOME_BOOK_DESCRIPTION_ID);
         }
+    }
+
+    private static bool HasGoldenSkin(SavedPlayerData playerDataFile, CharacterSoldierKind kind)
+    {
+        return playerDataFile.UnlockGoldenSkinTypes.FindIndex((CharacterSoldierKind golden) => (golden.SoldierRace == kind.SoldierRace && golden.SoldierClass == kind.SoldierClass)) >= 0;
     }
 }

@@ -499,9 +499,9 @@ public class MenuJobsTests : EngineTest
         menu.MenuGUI.GetTabStartBattleGUI().OnBtnAchievementTouch();
         Engine.Run(2f);
         AchievementGUISlotController spend = SpendGemsAchievement(menu);
-        int goldenSkins = Saved().UnlockGoldenSkinTypes.Count;
+        int treasures = Saved().UnlockGoldenSkinTypes.Count + Saved().PlayerXpTomeBookRemain.Sum(book => book.number);
 
-        // Levels 1 and 2 pay their gems, level 3 a treasure (a golden skin); then nothing is left.
+        // Levels 1 and 2 pay their gems, level 3 a treasure (a golden skin or a tome, by the design chances); then nothing is left.
         int[] gemsAfterClaim = { 5, 5 + 15, 5 + 15, 5 + 15 };
         for (int claim = 0; claim < gemsAfterClaim.Length; claim++)
         {
@@ -510,7 +510,7 @@ public class MenuJobsTests : EngineTest
             if (claim == 2)
             {
                 Assert.True(menu.MenuGUI.DialogPnl.UnlockTreasureItemDialog.IsActive);
-                Assert.Equal(goldenSkins + 1, Saved().UnlockGoldenSkinTypes.Count);
+                Assert.Equal(treasures + 1, Saved().UnlockGoldenSkinTypes.Count + Saved().PlayerXpTomeBookRemain.Sum(book => book.number));
                 menu.MenuGUI.DialogPnl.HideDialog(null, false);
             }
             AchievementData data = Saved().PlayerAchievement.Single(achievement => achievement.AchievementID == SPEND_GEMS);
