@@ -145,6 +145,13 @@ public static class GameScenes
             new FlyingCloudLabel { StartPosition = new Vector3(2f, 1.5f, 0), Size = Vector3.one * 0.8f, Speed = 0.2f },
         };
 
+        // The upgrade button sits on the ready panel, which shows once the cooldown is over; the game disables
+        // it while the stamina is short. It calls its handler.
+        GUIUpgrade upgrade = Find<GUIController>(scene.GetRootGameObjects()).UpgradeGUI;
+        upgrade.UpgradeBtn.transform.SetParent(upgrade.UpgradeReadyPnl, false);
+        upgrade.UpgradeDisableImg.transform.SetParent(upgrade.UpgradeReadyPnl, false);
+        Engine.AddPersistentListener(upgrade.UpgradeBtn.onClick, upgrade.OnUpgradeBtnPress);
+
         // The host role's debug text and the host takeover helper.
         game.NetworkServer_GC.gameObject.AddComponent<FakingHostHelper>();
         // The lag spinner of an online battle shows from an average ping of 200 ms (its inspector range is 150-300).
@@ -307,6 +314,7 @@ public static class GameScenes
         { "Butterfly", new[] { typeof(SkeletonAnimation) } },
         { "FlyingCloud", new[] { typeof(SpriteRenderer) } },
         { "GUIStartBattleManager", new[] { typeof(CanvasGroup) } },
+        { "StickerAvatarGroup", new[] { typeof(CanvasGroup) } },
     };
 
     // Script, or Owner.Field, -> components of a child object found below it.

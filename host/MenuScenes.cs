@@ -35,6 +35,8 @@ public static class MenuScenes
         Engine.Hint(typeof(DailyRewardDialogController), "VipDisplayEffects", DAILY_VIP_TIERS, typeof(ParticleSystem));
         Engine.Hint(typeof(DailyRewardDialogController), "VipProcessCores", DAILY_VIP_TIERS, typeof(RectTransform));
         Engine.Hint(typeof(DailyRewardDialogController), "VipImgs", DAILY_VIP_TIERS, typeof(RectTransform));
+        // An achievement's three star levels.
+        Engine.Hint(typeof(AchievementGUISlotController), "StarImgs", 3, typeof(Image));
         #endregion
 
         #region Prefabs loaded by path
@@ -113,7 +115,15 @@ public static class MenuScenes
             daily.VipBonusPosList.Add(layout);
         }
 
+        // The treasure dialog's reward items at their full size.
+        Find<UnlockTreasureItemDialog>(all).OriginScale = Vector3.one;
+
         all.AddRange(PrefabFieldsToTemplates(scene));
+
+        // Buttons the game refuses by disabling them call their handlers from their On Click list.
+        Engine.AddPersistentListener(daily.DailyBonusSlotPrefab.ClaimBtn.onClick, daily.DailyBonusSlotPrefab.OnClaimTouch);
+        AchievementGUISlotController achievement = Find<AchievementDialogController>(all).AchievementGUISlotPrefab;
+        Engine.AddPersistentListener(achievement.ClaimRewardBtn.onClick, achievement.OnClaimBtn);
 
         // Components the code fetches with GetComponent on the same object.
         AddTo<TabGUI, CanvasGroup>(all);

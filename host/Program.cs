@@ -60,9 +60,9 @@ static class Program
         }
         if (!any)
         {
-            for (float t = every; every > 0f && t < seconds; t += every) { Engine.Run(every); Screen(); }
-            Engine.Run(every > 0f ? seconds % every : seconds);
-            Screen();
+            int prints = every > 0f ? (int)Math.Floor(seconds / every + 1e-4) : 0;
+            for (int i = 0; i < prints; i++) { Engine.Run(every); Screen(); }
+            if (seconds - prints * every > 1e-4f || prints == 0) { Engine.Run(seconds - prints * every); Screen(); }
         }
         Engine.Reset(); // quitting destroys every object as Unity does (PlayerData saves the profile in OnDestroy)
         return 0;
@@ -86,7 +86,7 @@ static class Program
             case "frames": for (int i = int.Parse(w[1]); i > 0; i--) Engine.Step(); break;
             case "press": Press(w[1], w.Skip(2).ToArray()); break;
             case "touch": Gesture(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[1]), F(w[2])), 0); break;
-            case "drag": Gesture(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4])), 10); break;
+            case "drag": Gesture(new Vector2(F(w[1]), F(w[2])), new Vector2(F(w[3]), F(w[4])), 4); break;
             case "pointer":
                 GameObject target = FindTarget(w[2]) ?? throw new ArgumentException("no active object or component " + w[2]);
                 Vector2 at = w.Length > 4 ? new Vector2(F(w[3]), F(w[4])) : (Vector2)(w.Length > 3 ? FindTarget(w[3]) : target).transform.position;
@@ -106,7 +106,7 @@ static class Program
         }
     }
 
-    // A touch (and the mouse) goes down at a, moves to b over the given frames, and lifts.
+    // A touch (and the mouse) goes down at a, moves to b over the given frames, and lifts (a drag: 1/6 s, a swipe's speed).
     static void Gesture(Vector2 a, Vector2 b, int moves)
     {
         void Frame(Vector2 p, TouchPhase phase, bool held)
@@ -137,8 +137,8 @@ static class Program
         return t == null ? null : (Object.FindObjectOfType(t) as Component)?.gameObject;
     }
 
-    // Calls Type.Method on the live component (Type.Method@object: the one on that object), as its button would;
-    // arguments are parsed to the parameter types.
+    // Calls the public Type.Method on the live component (Type.Method@object: the one on that object), as its button's
+    // listener would, but directly, past the button's interactable state; arguments are parsed to the parameter types.
     static void Press(string target, string[] args)
     {
         string[] on = target.Split('@');
@@ -146,7 +146,7 @@ static class Program
         Type type = FindType(on[0].Substring(0, dot)) ?? throw new ArgumentException("no type " + on[0].Substring(0, dot));
         string name = on[0].Substring(dot + 1);
         Object owner = (on.Length > 1 ? FindTarget(on[1])?.GetComponent(type) : Object.FindObjectOfType(type)) ?? throw new ArgumentException("no active " + target);
-        MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+        MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
             .Where(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
             .OrderBy(x => x.GetParameters().Length).FirstOrDefault() ?? throw new ArgumentException("no method " + name + " taking " + args.Length + " argument(s)");
         ParameterInfo[] ps = m.GetParameters();

@@ -112,6 +112,13 @@ namespace UnityEngine
                 }
                 result = copy; return true;
             }
+            // A UnityEvent: a new one with the scene's listeners, called on the copies of their targets.
+            if (v is Events.UnityEventBase ev)
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(v.GetType());
+                foreach (Delegate d in ev.m_PersistentCalls) copy.m_PersistentCalls.Add(Delegate.CreateDelegate(d.GetType(), map.TryGetValue(d.Target, out object t) ? t : d.Target, d.Method));
+                result = copy; return true;
+            }
             // A [Serializable] plain class of a game script is copied through, as Unity's serializer does.
             if (!engine && depth < 7 && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && !(v is IDictionary))
             {

@@ -12,6 +12,7 @@
 //   void LoadScene(string name)               loads a registered scene at once (host/tests start; the game uses SceneManager)
 //   void RegisterPrefab(string resourcesPath, params Type[] components)   Resources.Load<GameObject>(path) gives this wired template
 //   void Hint(Type owner, string field, int length, params Type[] elementTypes)   array/list wiring (element i gets elementTypes[min(i, n-1)])
+//   void AddPersistentListener(UnityEvent e, UnityAction call)   a listener as a scene file sets it (a button's On Click list): Instantiate keeps it, on the copy
 //   string ResourcesRoot, PersistentDataPath  folders of Assets/Resources and of the saves (Application.persistentDataPath)
 //   void SetPaused(bool paused)               OnApplicationFocus(false)+OnApplicationPause(true), or Pause(false)+Focus(true), to active scripts
 //   void Reset()                              tests: destroy everything, clear registrations, time and input
@@ -69,6 +70,7 @@ namespace UnityEngine
         public static void RegisterScene(string name, Type[] roots, Action<Scene> afterBuild) => _scenes[name] = new SceneDef { Roots = roots, AfterBuild = afterBuild };
         public static void RegisterPrefab(string resourcesPath, params Type[] components) { _prefabs[resourcesPath] = components; Resources.Forget(resourcesPath); }
         public static void Hint(Type owner, string field, int length, params Type[] elementTypes) => _hints[(owner, field)] = (length, elementTypes);
+        public static void AddPersistentListener(Events.UnityEvent e, Events.UnityAction call) => e.m_PersistentCalls.Add(call);
         #endregion
 
         #region Live objects
