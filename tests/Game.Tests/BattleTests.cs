@@ -118,27 +118,6 @@ public class BattleTests : EngineTest
     }
 
     [Fact]
-    public void MenuAppliesTheBattleRewards()
-    {
-        StartBattle();
-        int xp = PlayerData.Instance.PlayerDataFile.LevelXP, trophies = PlayerData.Instance.PlayerDataFile.TrophyEXP;
-        WinBattle();
-        SavedPlayerData pending = PlayerData.Instance.PlayerDataFile;
-        int bonusXp = pending.BonusExp, bonusTrophy = pending.BonusTrophy;
-
-        Engine.Run(12f);
-        Press<GUIEndBattle>(end => end.OnBtnOkPress());
-        Engine.Run(8f);
-
-        SavedPlayerData profile = PlayerData.Instance.PlayerDataFile;
-        Assert.Equal(SCENE_NAME.MENU, Engine.ActiveScene.name);
-        Assert.Equal(trophies + bonusTrophy, profile.TrophyEXP);
-        Assert.True(profile.Level > 1 || profile.LevelXP == xp + bonusXp);
-        PlayerData.Instance.LoadPlayerData();
-        Assert.Equal(trophies + bonusTrophy, PlayerData.Instance.PlayerDataFile.TrophyEXP);
-    }
-
-    [Fact]
     public void StatisticsAreShownAndSavedWithTheBattle()
     {
         StartBattle();

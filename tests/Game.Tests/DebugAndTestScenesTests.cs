@@ -21,8 +21,8 @@ public class DebugAndTestScenesTests : EngineTest
         panel.OnWinFullScoresBtnTouch();
         Assert.Equal("Win 1", panel.WinTxt.text);
         SavedPlayerData won = Quit();
-        Assert.True(won.Level > level || won.LevelXP >= totalXP + design.BreakWallsXpPerBattle + design.BreakCastleXpPerBattle);
-        Assert.True(won.Money >= money + design.LevelWinningGold);
+        Assert.Equal((level, totalXP + design.BreakWallsXpPerBattle + design.BreakCastleXpPerBattle), (won.Level, won.LevelXP));
+        Assert.Equal(money + design.LevelWinningGold, won.Money);
         Assert.Equal(trophies + design.TrophyBonusPerBattle, won.TrophyEXP);
 
         OpenMenu();

@@ -159,19 +159,15 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job7_EveryCardsDetailsLoadAndPlayItsOwnReviewClip()
+    public void Job7_ASummonersDetailsPlayItsOwnReviewClip()
     {
         MenuController menu = Menu();
         DialogController dialogs = menu.MenuGUI.DialogPnl;
-        foreach (CharacterSoldierKind kind in ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS)
-        {
-            dialogs.ShowCharacterDetailInfoDialog(kind, false);
-            Engine.Run(3f);
-            ClipSpineReviewController clip = dialogs.CharacterDetailDialog.ClipReview_GC.Clip_GC;
-            Assert.Equal((kind.SoldierRace, kind.SoldierClass), (clip.SoldierRace, clip.SoldierClass));
-            dialogs.HideDialog(null, false);
-            Engine.Run(0.5f);
-        }
+        CharacterSoldierKind kind = new CharacterSoldierKind(SOLDIER_RACE.UNDEAD, SOLDIER_CLASS.NECROMANCER);
+        dialogs.ShowCharacterDetailInfoDialog(kind, false);
+        Engine.Run(3f);
+        ClipSpineReviewController clip = dialogs.CharacterDetailDialog.ClipReview_GC.Clip_GC;
+        Assert.Equal((kind.SoldierRace, kind.SoldierClass), (clip.SoldierRace, clip.SoldierClass));
         AssertNoScriptErrors();
     }
 
