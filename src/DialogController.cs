@@ -66,6 +66,14 @@ public class DialogController : PineGameObject
         _ShownDialogs.Add(dialog);
         dialog.C_Transform.SetAsLastSibling();
         dialog.AssignData(parameters);
+        // The dialog shows on the next frame, after the caller's handler has returned (the menu
+        // tutorial advances its step after opening the details, whose show displays that step).
+        StartCoroutine(ShowDialogNextFrame(dialog, callback, isAnim));
+    }
+
+    private System.Collections.IEnumerator ShowDialogNextFrame(IDialogGUIPanel dialog, Action callback, bool isAnim)
+    {
+        yield return null;
         dialog.ShowDialog(callback, isAnim);
     }
 

@@ -6,7 +6,8 @@ public enum GAME_MODE
 	TUTORIAL,
 	OFFLINE,
 	ONLINE,
-	MULTIPLAYER,
-	REAL_SERVER,
+	// Other names of ONLINE that the code also tests.
+	MULTIPLAYER = ONLINE,
+	REAL_SERVER = ONLINE,
 	REPLAY,
 }

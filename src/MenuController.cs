@@ -220,6 +220,7 @@ public class MenuController : PineGameObject
         GAME_SETTING.GAME_MODE = GAME_MODE.ONLINE;
         PrepareBattleData();
         NetworkManager.Instance.StartMatchMaking();
+        FirebaseModuleManagerController.Instance.Analytic_GC.LogEventCallMatch(PlayerData_GC.PlayerDataFile.Level);
     }
 
     public void CancelFindingMatch()
@@ -228,6 +229,7 @@ public class MenuController : PineGameObject
         {
             NetworkManager.Instance.StopConnecting();
         }
+        FirebaseModuleManagerController.Instance.Analytic_GC.LogEventCancelMatch(PlayerData_GC.PlayerDataFile.Level);
         // The tome books taken for the search are given back.
         if (_UsedXpTomeBook > -1) PlayerData_GC.AddXpTomeBook((XP_TOME_BOOK)_UsedXpTomeBook, 1);
         if (_UsedTrophyTomeBook > -1) PlayerData_GC.AddTrophyTomeBook((TROPHY_TOME_BOOK)_UsedTrophyTomeBook, 1);

@@ -196,6 +196,7 @@ public class NetworkManager : PineGameObject
         if (!_IsMatchMaking || !_IsFoundMatchSent || !_IsFoundMatchReceived) return;
         _IsMatchMaking = false;
         _IsInMatch = true;
+        FirebaseModuleManagerController.Instance.Analytic_GC.LogEventReturnRealUser(PlayerData.Instance.PlayerDataFile.Level);
         LoadingController.Instance.LoadingScene(SCENE_NAME.GAMEPLAY);
     }
 
@@ -285,10 +286,14 @@ public class NetworkManager : PineGameObject
         HostServerGameManager host = game.NetworkServer_GC.HostGameManager;
         foreach (ServerKingdom kingdom in host.ServerKingdoms)
         {
+            ClientKingdom clientKingdom = game.Client_GC.GetKingdom(kingdom.ClientID);
             kingdom.StartBattle();
+            // Stamina and the upgrade cooldown go on from where this side had them.
+            kingdom.StaminaManager.SetCurrentStamina(clientKingdom.StaminaManager.GetCurrentStamina());
+            kingdom.UpgradeManager.SetCooldownUpgrade(clientKingdom.UpgradeManager.CooldownUpgrade);
             kingdom.StaminaManager.StartRunning();
             kingdom.UpgradeManager.StartRunning();
-            foreach (ClientTeamSoldier team in game.Client_GC.GetKingdom(kingdom.ClientID).Army)
+            foreach (ClientTeamSoldier team in clientKingdom.Army)
             {
                 if (team.State != TEAM_STATE.DEPLOY && team.TeamBestJob != SOLDIER_CLASS.BOW_MAN)
                 {

@@ -82,7 +82,7 @@ public class NetworkServerController : PineGameObject
             SendMessageToHostClient(parameterStrings.ToString());
 
             // Send to server
-            if (GAME_SETTING.GAME_MODE == GAME_MODE.MULTIPLAYER || GAME_SETTING.GAME_MODE == GAME_MODE.ONLINE)
+            if (GAME_SETTING.GAME_MODE == GAME_MODE.MULTIPLAYER )
                 GameManagerController.Instance.Network_GC.SendMessageToServer(parameterStrings.ToString());
         }
     }

@@ -79,7 +79,7 @@ public class DesignDataTests : EngineTest
         int[] nextLevelXp = Enumerable.Range(1, GAME_SETTING.MAX_PLAYER_LEVEL).Select(level => DesignHelper.GetDesignPlayerData(level).NextLevelExpPoint).ToArray();
         Assert.Equal(20, nextLevelXp[0]);
         Assert.True(nextLevelXp.Zip(nextLevelXp.Skip(1), (a, b) => a < b).All(up => up));
-        Assert.Equal(new[] { SOLDIER_CLASS.SWORDMAN, SOLDIER_CLASS.GUNNER, SOLDIER_CLASS.GIANT, SOLDIER_CLASS.CAVALRY, SOLDIER_CLASS.HUNTRESS },
+        Assert.Equal(new[] { SOLDIER_CLASS.SWORDMAN, SOLDIER_CLASS.GUNNER, SOLDIER_CLASS.GIANT, SOLDIER_CLASS.CAVALRY, SOLDIER_CLASS.HUNTRESS, SOLDIER_CLASS.AXE },
             DesignHelper.GetDesignUnlockNewCharacterByLevel(1).Select(kind => kind.SoldierClass));
         Assert.Equal(ALL_AVAILABLE_CHARACTER_CARDS.CHARACTERS.Length, DesignHelper.GetDesignAllUnlockCharacterByLevel(15).Length);
         Assert.Equal(Enumerable.Range(0, 55), DesignHelper.GetDesignAllAchievementData().Select(a => a.AchievementID));

@@ -58,8 +58,7 @@ public class MenuJobsTests : EngineTest
     [Fact]
     public void Job5_DecksAreEditedByDragAndDropSwitchedAndTheActiveOneGoesToBattle()
     {
-        var axe = new CharacterSoldierKind(SOLDIER_RACE.ORC, SOLDIER_CLASS.AXE);
-        MenuController menu = Menu(edit: player => player.UnlockCharacterCard(axe));
+        MenuController menu = Menu();
         CardTabGUIController cards = OpenTab<CardTabGUIController>(menu, TAB_GUI.CARDS);
 
         // The one card out of the deck, dragged from the collection onto the third slot.

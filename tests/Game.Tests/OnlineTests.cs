@@ -85,6 +85,7 @@ public class OnlineTests : EngineTest
         // On loopback the connection never lags: no lag spinner.
         Spine.Unity.SkeletonGraphic spinner = UnityEngine.Object.FindObjectsOfType<Spine.Unity.SkeletonGraphic>().First(g => g.name.StartsWith("NetworkNotificationSpinePrefab"));
         Assert.Equal(0f, spinner.color.a);
+        Assert.True(LogHas("REALM_WAR_FIND_MATCH CALL_MATCH=USER_LEVEL_1") && LogHas("RETURN_REAL_USER=USER_LEVEL_1") && LogHas("BATTLE_REAL_TRIP USER_LEVEL_1=START_BATTLE"));
         string otherID = game.Client_GC.EnemyKingdom.ClientID;
         Assert.NotEqual(game.Client_GC.HomeKingdom.ClientID, otherID);
 
@@ -104,6 +105,7 @@ public class OnlineTests : EngineTest
         Assert.True(RunBothUntil(() => game.IsCompleteBattle && _Other.Has("END_BATTLE"), 15f));
         Assert.Equal((2, 0), (game.Client_GC.HomeKingdom.Scores, game.Client_GC.EnemyKingdom.Scores));
         Assert.Equal(1u, PlayerData.Instance.PlayerDataFile.TotalWin);
+        Assert.True(LogHas("BATTLE_REAL_TRIP USER_LEVEL_1=END_BATTLE"));
 
         // The other side sees the same end: it lost.
         RunBothUntil(() => false, 5f);
@@ -145,6 +147,8 @@ public class OnlineTests : EngineTest
         float range = 0f, removing = 0f;
         home.GetMainCastle().GetPillarProperties(ref state, ref castleHp, ref range, ref removing);
         Assert.Equal(castleHp, (int)serverHome.GetMainPillar().GetCurrentHp());
+        // The upgrade cooldown counts on from where this side had it.
+        Assert.InRange(serverHome.UpgradeManager.CooldownUpgrade, home.UpgradeManager.CooldownUpgrade - 0.5f, home.UpgradeManager.CooldownUpgrade + 0.5f);
 
         // The landed team marches on the new host, and this side shows it where the host has it.
         ClientTeamSoldier landed = home.Army.Last();
@@ -261,6 +265,7 @@ public class OnlineTests : EngineTest
         Assert.False(PhotonNetwork.connected);
         Assert.False(NetworkManager.Instance.IsConnected());
         Assert.Equal(GAME_MODE.OFFLINE, GAME_SETTING.GAME_MODE);
+        Assert.True(LogHas("REALM_WAR_FIND_MATCH CANCEL_MATCH=USER_LEVEL_1"));
         AssertNoScriptErrors();
     }
     #endregion

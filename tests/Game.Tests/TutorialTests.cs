@@ -37,6 +37,8 @@ public class TutorialTests : EngineTest
         Assert.Equal(AUTHENTICATION_METHOD.ANONYMOUS, PlayerData.Instance.PlayerStuffDataFile.AuthenticationMethod);
         // The card equipped in step 3 is in the saved active deck.
         Assert.Equal(SOLDIER_CLASS.CAVALRY, EQUIPPMENT_SLOTS.SOLDIER_CLASSES[0, menu.MenuGUI.GetTabCardEquipment()._TutBottomEquipmentSlot.BottomSlotIndex]);
+        // The player owns every card of that deck.
+        for (int i = 0; i < 5; i++) Assert.Contains(PlayerData.Instance.UnlockSoldierKinds, kind => kind.SoldierClass == EQUIPPMENT_SLOTS.SOLDIER_CLASSES[0, i]);
 
         // A second start of the program: the menu opens on the battle tab, out of the tutorial.
         Engine.Reset();
@@ -141,7 +143,8 @@ public class TutorialTests : EngineTest
         Engine.Run(1f);
         Assert.True(gui.DialogPnl.IsCharacterDetailInfoActive());
 
-        Assert.NotNull(gui.DialogPnl.GetCharacterDetailDialogCloseBtnHighlight());
+        // Step 2 highlights the details' close button.
+        Assert.Equal(1f, gui.DialogPnl.GetCharacterDetailDialogCloseBtnHighlight().color.a);
         Player(() => gui.HideDialog(true));
         Engine.Run(1f);
         Assert.False(gui.DialogPnl.IsCharacterDetailInfoActive());
