@@ -14,7 +14,6 @@ namespace Firebase.Auth
         public string DisplayName => "";
         public string Email => "";
         public Uri PhotoUrl => null;
-        public bool IsAnonymous => true;
 
         internal FirebaseUser(string userId) { UserId = userId; }
 

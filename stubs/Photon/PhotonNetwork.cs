@@ -60,7 +60,6 @@ public static class PhotonNetwork
     public static PhotonPlayer masterClient { get; private set; }
     public static bool isMasterClient => inRoom && masterClient == player;
     public static PhotonPlayer[] playerList => room == null ? new PhotonPlayer[0] : room.Players.Values.ToArray();
-    public static PhotonPlayer[] otherPlayers => playerList.Where(p => p != player).ToArray();
 
     /// <summary>Round-trip time in ms of the last ping to the relay (one per second while connected).</summary>
     public static int GetPing() => _Ping;
@@ -103,13 +102,6 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool JoinLobby()
-    {
-        if (!Ready("JoinLobby")) return false;
-        _Inbox.Enqueue((_Conn, new object[] { "joinedLobby" }));
-        return true;
-    }
-
     public static bool JoinRandomRoom()
     {
         if (!Ready("JoinRandomRoom")) return false;
@@ -121,23 +113,6 @@ public static class PhotonNetwork
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         return Create("CreateRoom", roomName, roomOptions, typedLobby, false);
-    }
-
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
-    {
-        return Create("JoinOrCreateRoom", roomName, roomOptions, typedLobby, true);
-    }
-
-    public static bool LeaveRoom()
-    {
-        if (!inRoom || _Busy)
-        {
-            Debug.LogWarning("PhotonNetwork.LeaveRoom() failed: not in a room.");
-            return false;
-        }
-        _Busy = true;
-        _Conn.Send("leave");
-        return true;
     }
 
     public static void Disconnect()
@@ -259,10 +234,6 @@ public static class PhotonNetwork
                 _Connected = true;
                 SendMonoMessage("OnConnectedToPhoton");
                 BackOnMaster();
-                break;
-            case "joinedLobby":
-                insideLobby = true;
-                SendMonoMessage("OnJoinedLobby");
                 break;
             case "connectFailed":
                 SendMonoMessage("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);

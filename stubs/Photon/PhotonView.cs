@@ -2,16 +2,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A scene view: owned by the room (isMine on the master client) unless ownerId names a player. Its
-/// viewID, unless set, is derived from its path in the hierarchy, so the same scene in two
-/// processes gives the same id.
+/// A scene view. Its viewID, unless set, is derived from its path in the hierarchy, so the same
+/// scene in two processes gives the same id.
 /// </summary>
 public class PhotonView : MonoBehaviour
 {
     int _ViewID;
-
-    /// <summary>Actor number of the owner; 0 for a scene view.</summary>
-    public int ownerId;
 
     public int viewID
     {
@@ -22,10 +18,6 @@ public class PhotonView : MonoBehaviour
         }
         set { _ViewID = value; }
     }
-
-    public PhotonPlayer owner => PhotonNetwork.FindPlayer(ownerId);
-
-    public bool isMine => ownerId == 0 ? PhotonNetwork.isMasterClient : ownerId == PhotonNetwork.player.ID;
 
     /// <summary>
     /// Calls the [PunRPC] method named methodName on this view's GameObject: for All and AllBuffered

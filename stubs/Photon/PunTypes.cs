@@ -5,28 +5,16 @@ using System.Collections.Generic;
 namespace Photon
 {
     /// <summary>
-    /// Base class with PUN's callbacks as empty virtuals. PhotonNetwork calls these (and same-named
-    /// methods on any live MonoBehaviour) on the main thread, once per frame, as relay messages arrive.
+    /// Base class with the PUN callbacks the game overrides, as empty virtuals. PhotonNetwork calls
+    /// these (and same-named methods on any live MonoBehaviour) on the main thread, once per frame, as
+    /// relay messages arrive.
     /// </summary>
     public class PunBehaviour : UnityEngine.MonoBehaviour
     {
-        public PhotonView photonView => GetComponent<PhotonView>();
-
-        public virtual void OnConnectedToPhoton() { }
         public virtual void OnConnectedToMaster() { }
-        public virtual void OnFailedToConnectToPhoton(DisconnectCause cause) { }
-        public virtual void OnConnectionFail(DisconnectCause cause) { }
-        public virtual void OnDisconnectedFromPhoton() { }
         public virtual void OnJoinedLobby() { }
-        public virtual void OnCreatedRoom() { }
         public virtual void OnJoinedRoom() { }
-        public virtual void OnLeftRoom() { }
-        public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
-        public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
         public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
-        public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
-        public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
-        public virtual void OnMasterClientSwitched(PhotonPlayer newMasterClient) { }
     }
 }
 
@@ -36,7 +24,7 @@ public class PunRPC : Attribute { }
 
 public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
 
-public enum DisconnectCause { ExceptionOnConnect, Exception, DisconnectByServerLogic }
+public enum DisconnectCause { ExceptionOnConnect, Exception }
 
 public class PhotonPlayer
 {

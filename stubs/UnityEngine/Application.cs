@@ -1,4 +1,4 @@
-// Stand-in for Unity engine: Time (advanced by the host's fixed frame step), Application (save folder, URLs, quitting) and Screen (a fixed-size screen).
+// Stand-in for Unity engine: Time (advanced by the host's fixed frame step), Application (save folder, URLs) and Screen (a fixed-size screen).
 using System;
 using System.IO;
 
@@ -33,7 +33,7 @@ namespace UnityEngine
         internal static void Reset() { _time = _unscaledTime = 0; _timeScale = 1f; frameCount = 0; deltaTime = unscaledDeltaTime = 0f; }
     }
 
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { BelowNormal = 1, High = 4 }
 
     public static class Application
     {
@@ -47,19 +47,11 @@ namespace UnityEngine
             }
         }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-        public static int targetFrameRate { get; set; } = -1;
-        public static string version { get; set; } = "1.0";
 
         public static void OpenURL(string url)
         {
             Engine.OpenedURL = url;
             Engine.Log("Application.OpenURL: " + url);
-        }
-
-        public static void Quit()
-        {
-            Engine.QuitRequested = true;
-            Engine.Log("Application.Quit");
         }
     }
 
@@ -71,9 +63,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1334;
-        public static int height { get; private set; } = 750;
+        public static int width { get; } = 1334;
+        public static int height { get; } = 750;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
     }
 }

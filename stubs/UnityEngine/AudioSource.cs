@@ -5,20 +5,19 @@ namespace UnityEngine
     {
         AudioClip m_Clip;
         float m_Volume = 1f, m_SpatialBlend;
-        bool m_Loop, m_Mute, m_PlayOnAwake = true;
+        bool m_Loop, m_PlayOnAwake = true;
         // Unscaled times at which the clip started by Play and the last one-shot end (-1: none).
         float m_PlayStart = -1f, m_OneShotEnd = -1f;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public float spatialBlend { get => m_SpatialBlend; set => m_SpatialBlend = Mathf.Clamp01(value); }
 
         static float Now => Time.realtimeSinceStartup;
 
-        /// <summary>True while the clip started by Play (or a one-shot) is still sounding; muting does not stop it.</summary>
+        /// <summary>True while the clip started by Play (or a one-shot) is still sounding.</summary>
         public bool isPlaying
         {
             get
@@ -26,17 +25,6 @@ namespace UnityEngine
                 float now = Now;
                 bool main = m_PlayStart >= 0f && m_Clip != null && (m_Loop || now - m_PlayStart < m_Clip.length);
                 return main || now < m_OneShotEnd;
-            }
-        }
-
-        /// <summary>Seconds into the clip started by Play.</summary>
-        public float time
-        {
-            get
-            {
-                if (m_PlayStart < 0f || m_Clip == null || m_Clip.length <= 0f) return 0f;
-                float t = Now - m_PlayStart;
-                return m_Loop ? t % m_Clip.length : Mathf.Min(t, m_Clip.length);
             }
         }
 

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 3.75f;
 
         // The enabled camera tagged MainCamera; the scene gets one when it has none.

@@ -4,13 +4,8 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         Vector2 m_Offset;
-        bool m_IsTrigger;
 
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-
-        /// <summary>World axis-aligned box around the shape; z size 0 at the transform's depth.</summary>
-        public virtual Bounds bounds => new Bounds(transform.TransformPoint(m_Offset), Vector3.zero);
 
         /// <summary>World box around local points of the shape.</summary>
         protected Bounds WorldBox(params Vector2[] localPoints)
@@ -29,7 +24,7 @@ namespace UnityEngine
         Vector2 m_Size = Vector2.one;
         public Vector2 size { get => m_Size; set => m_Size = value; }
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -45,7 +40,7 @@ namespace UnityEngine
         public float radius { get => m_Radius; set => m_Radius = value; }
 
         /// <summary>A circle stays round: the radius is scaled by the larger of the world x/y scales.</summary>
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {

@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public GameObject gameObject => _go;
         public Transform transform => _go?.transform;
-        public string tag { get => _go.tag; set => _go.tag = value; }
         public bool CompareTag(string tag) => _go.CompareTag(tag);
         internal override string GetName() => _go != null ? _go.name : base.GetName();
         internal override void SetName(string value) { if (_go != null) _go.name = value; else base.SetName(value); }
@@ -20,10 +19,8 @@ namespace UnityEngine
         public T GetComponent<T>() => _go.GetComponent<T>();
         public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => _go.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

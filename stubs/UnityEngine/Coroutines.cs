@@ -36,13 +36,6 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
     // Background work (a scene or a resource load) that the engine advances once per frame.
     public class AsyncOperation : YieldInstruction
     {

@@ -3,13 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
-        bool IsLogTypeAllowed(LogType logType);
         void Log(LogType logType, object message);
     }
 
@@ -35,7 +33,6 @@ namespace UnityEngine
         public static ILogger unityLogger { get; } = new Logger();
 
         public static void Log(object message) => unityLogger.Log(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
         public static void LogError(object message) => unityLogger.Log(LogType.Error, message);
         public static void LogException(Exception exception) => unityLogger.Log(LogType.Exception, exception);

@@ -15,7 +15,7 @@
 //   string ResourcesRoot, PersistentDataPath  folders of Assets/Resources and of the saves (Application.persistentDataPath)
 //   void SetPaused(bool paused)               OnApplicationFocus(false)+OnApplicationPause(true), or Pause(false)+Focus(true), to active scripts
 //   void Reset()                              tests: destroy everything, clear registrations, time and input
-//   string OpenedURL; bool QuitRequested      last Application.OpenURL; Application.Quit called
+//   string OpenedURL; bool QuitRequested      last Application.OpenURL; a quit request (the game makes none)
 //   Scene ActiveScene; GameObject[] Roots()   the loaded scene and its root objects (kept ones included)
 //   bool Pointer(GameObject target, string kind, Vector2 position)   EventSystems handlers (down/up/click/begindrag/drag/enddrag/drop) on the target or its nearest parent having one; false if none
 //   Action<string> LogSink                    where engine messages go (default: standard output)
@@ -106,7 +106,6 @@ namespace UnityEngine
                     if (c is Behaviour b && !b._started && b.isActiveAndEnabled && !Dying(b)) { b._started = true; Lifecycle.Call(b, "Start"); }
                 foreach (Component c in comps)
                     if (c is Behaviour b && b._started && b.isActiveAndEnabled) Lifecycle.Call(b, "Update");
-                Scheduler.TickInvokes();
                 Scheduler.Tick();
                 foreach (Component c in comps)
                     if (c is Behaviour b && b._started && b.isActiveAndEnabled) Lifecycle.Call(b, "LateUpdate");

@@ -3,15 +3,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
-    public enum KeyCode { None = 0, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+    public enum KeyCode { UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
@@ -29,10 +28,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => _touches[index];
         public static Vector3 mousePosition => _mouse;
 
-        public static bool GetMouseButton(int button) => _held[button];
         public static bool GetMouseButtonDown(int button) => _held[button] && !_wasHeld[button];
         public static bool GetMouseButtonUp(int button) => !_held[button] && _wasHeld[button];
-        public static bool GetKey(KeyCode key) => _keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _keys.Contains(key) && !_prevKeys.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !_keys.Contains(key) && _prevKeys.Contains(key);
 

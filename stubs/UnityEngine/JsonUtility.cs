@@ -46,13 +46,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (objectToOverwrite.GetType().IsValueType) throw new ArgumentException("Cannot overwrite a boxed value type.");
-            FromJsonOverwrite(json, objectToOverwrite, objectToOverwrite.GetType());
-        }
-
         static void FromJsonOverwrite(string json, object obj, Type type)
         {
             if (string.IsNullOrEmpty(json)) return;

@@ -19,7 +19,6 @@ namespace UnityEngine
                     if (c.Name == name && c.GetParameters().Length == args && !c.IsGenericMethodDefinition) { m = c; break; }
             return _methods[(type, name, args)] = m;
         }
-        internal static bool Has(Component c, string name) => Find(c.GetType(), name) != null;
 
         internal static object Call(Component c, string name, params object[] args)
         {
@@ -32,15 +31,6 @@ namespace UnityEngine
                 if (name == "Start" && r is System.Collections.IEnumerator e && c is MonoBehaviour mb) return mb.StartCoroutine(e);
                 return r;
             }
-            catch (TargetInvocationException e) { Engine.LogException(e.InnerException ?? e); return null; }
-        }
-
-        // Invoke/StartCoroutine by name: a parameterless method; the result is returned as is.
-        internal static object CallByName(MonoBehaviour mb, string name)
-        {
-            MethodInfo m = Find(mb.GetType(), name);
-            if (m == null) { Engine.Log($"Trying to Invoke method: {mb.GetType().Name}.{name} couldn't be called."); return null; }
-            try { return m.Invoke(mb, null); }
             catch (TargetInvocationException e) { Engine.LogException(e.InnerException ?? e); return null; }
         }
 
@@ -129,7 +119,7 @@ namespace UnityEngine
             foreach (Component c in go._components)
             {
                 c._destroyed = true;
-                if (c is MonoBehaviour mb) { Scheduler.StopAll(mb); Scheduler.CancelInvoke(mb, null); }
+                if (c is MonoBehaviour mb) Scheduler.StopAll(mb);
             }
             foreach (Transform child in go.transform._children.ToArray()) MarkDestroyed(child._go);
         }
@@ -142,7 +132,7 @@ namespace UnityEngine
             if (c._awoken) Call(c, "OnDestroy");
             c._destroyed = true;
             c._go._components.Remove(c);
-            if (c is MonoBehaviour mb) { Scheduler.StopAll(mb); Scheduler.CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) Scheduler.StopAll(mb);
         }
         #endregion
     }

@@ -2,9 +2,7 @@
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-    public enum ParticleSystemScalingMode { Hierarchy = 0, Local = 1, Shape = 2 }
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-    public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
+    public enum ParticleSystemScalingMode { Hierarchy = 0, Local = 1 }
 
     public class ParticleSystem : Component
     {
@@ -22,28 +20,15 @@ namespace UnityEngine
         #region Modules
         public struct MinMaxCurve
         {
-            ParticleSystemCurveMode m_Mode;
-            float m_ConstantMin, m_ConstantMax;
-            public MinMaxCurve(float constant) { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMin = 0f; m_ConstantMax = constant; }
-            public MinMaxCurve(float min, float max) { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMin = min; m_ConstantMax = max; }
-            public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
+            float m_ConstantMax;
+            public MinMaxCurve(float constant) { m_ConstantMax = constant; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
-            public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
             public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
         {
-            ParticleSystemGradientMode m_Mode;
-            Color m_ColorMin, m_ColorMax;
-            public MinMaxGradient(Color color) { m_Mode = ParticleSystemGradientMode.Color; m_ColorMin = Color.black; m_ColorMax = color; }
-            public MinMaxGradient(Color min, Color max) { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
-            public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
-            public Color color { get => m_ColorMax; set => m_ColorMax = value; }
-            public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
-            public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+            public MinMaxGradient(Color color) { }
         }
 
         /// <summary>A view on the system's main settings (a struct, as in Unity; writes go to the system).</summary>
@@ -52,7 +37,6 @@ namespace UnityEngine
             readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
             public float duration { get => m_System.m_Duration; set => m_System.m_Duration = value; }
-            public bool loop { get => m_System.m_Loop; set => m_System.m_Loop = value; }
             public MinMaxCurve startLifetime { get => m_System.m_StartLifetime; set => m_System.m_StartLifetime = value; }
             public MinMaxGradient startColor { get => m_System.m_StartColor; set => m_System.m_StartColor = value; }
             public ParticleSystemScalingMode scalingMode { get => m_System.m_ScalingMode; set => m_System.m_ScalingMode = value; }
@@ -76,14 +60,9 @@ namespace UnityEngine
         #endregion
 
         #region Playback
-        /// <summary>Scaled seconds this system has run (wraps like Unity's for a looping system).</summary>
-        public float time => m_Loop && m_Duration > 0f ? Elapsed % m_Duration : Mathf.Min(Elapsed, m_Duration);
-
         float Elapsed => m_Elapsed + (m_RunStart >= 0f ? Time.time - m_RunStart : 0f);
 
         public bool isPlaying => m_Playing && (m_Loop || Elapsed < m_Duration + m_StartLifetime.constantMax);
-        public bool isPaused => m_Paused;
-        public bool isStopped => !isPlaying && !m_Paused;
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -97,13 +76,6 @@ namespace UnityEngine
             }
         }
 
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-                if (ps.m_Playing) { ps.m_Elapsed = ps.Elapsed; ps.m_RunStart = -1f; ps.m_Playing = false; ps.m_Paused = true; }
-        }
-
         public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
@@ -111,7 +83,6 @@ namespace UnityEngine
             foreach (ParticleSystem ps in Targets(withChildren)) { ps.m_Playing = ps.m_Paused = false; ps.m_Elapsed = 0f; ps.m_RunStart = -1f; }
         }
 
-        public void Clear() => Clear(true);
         public void Clear(bool withChildren) { }
 
         /// <summary>Fast-forwards t seconds and leaves the system paused there, as Unity does.</summary>

@@ -1,19 +1,14 @@
-// Stand-in for Unity engine: renderers that hold their drawing state (materials, property block, sorting, colour) and report world bounds from their transform; nothing is drawn.
+// Stand-in for Unity engine: renderers that hold their drawing state (materials, sorting, colour) and report world bounds from their transform; nothing is drawn.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
-        bool m_Enabled = true;
         Material m_SharedMaterial, m_Material;
-        MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
         int m_SortingOrder;
-        string m_SortingLayerName = "Default";
         /// <summary>Size of what is drawn, in local units (a unit square unless a subclass knows better).</summary>
         protected virtual Vector3 LocalSize => new Vector3(1f, 1f, 0f);
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
 
         public Material sharedMaterial
         {
@@ -36,12 +31,8 @@ namespace UnityEngine
             set { m_Material = value; m_SharedMaterial = value; }
         }
 
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            m_Block = new MaterialPropertyBlock();
-            if (properties != null) m_Block.CopyFrom(properties);
-        }
-        public void GetPropertyBlock(MaterialPropertyBlock dest) => dest.CopyFrom(m_Block);
+        // Nothing reads a renderer's property block back.
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 
         /// <summary>World-space box: centred on the transform, local size scaled by its world scale.</summary>
         public Bounds bounds
@@ -60,12 +51,9 @@ namespace UnityEngine
     {
         Sprite m_Sprite;
         Color m_Color = Color.white;
-        bool m_FlipX, m_FlipY;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
 
         protected override Vector3 LocalSize => m_Sprite != null ? m_Sprite.bounds.size : Vector3.zero;
     }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
         public TextAsset() : this(new byte[0]) { }
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public byte[] bytes => (byte[])_bytes.Clone();
         public string text => Encoding.UTF8.GetString(_bytes);

@@ -1,4 +1,4 @@
-// Stand-in for Unity engine: runs coroutines (null, WaitForSeconds, WaitForEndOfFrame, nested routines, async operations) and Invoke timers on the player loop.
+// Stand-in for Unity engine: runs coroutines (null, WaitForSeconds, WaitForEndOfFrame, nested routines, async operations) on the player loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,14 +9,8 @@ namespace UnityEngine
     {
         const double Eps = 1e-4;
         static readonly List<Coroutine> _running = new List<Coroutine>();
-        static readonly List<Invocation> _invokes = new List<Invocation>();
 
-        sealed class Invocation
-        {
-            public MonoBehaviour Owner; public string Method; public double At; public float Repeat; public bool Dead;
-        }
-
-        internal static void Clear() { _running.Clear(); _invokes.Clear(); }
+        internal static void Clear() { _running.Clear(); }
 
         #region Coroutines
         internal static Coroutine Start(MonoBehaviour mb, IEnumerator routine)
@@ -100,31 +94,6 @@ namespace UnityEngine
             foreach (Coroutine co in _running.ToArray())
                 if (!co._done && co._wait is WaitForEndOfFrame) { co._wait = null; Step(co); }
             _running.RemoveAll(c => c._done);
-        }
-        #endregion
-
-        #region Invoke
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) =>
-            _invokes.Add(new Invocation { Owner = mb, Method = method, At = Time._time + time, Repeat = repeat });
-
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
-        {
-            foreach (Invocation i in _invokes) if (i.Owner == (object)mb && (method == null || i.Method == method)) i.Dead = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method) =>
-            _invokes.Exists(i => !i.Dead && i.Owner == (object)mb && (method == null || i.Method == method));
-
-        internal static void TickInvokes()
-        {
-            foreach (Invocation i in _invokes.ToArray())
-            {
-                if (i.Dead || i.Owner._destroyed) { i.Dead = true; continue; }
-                if (Time._time + Eps < i.At) continue;
-                if (i.Repeat > 0f) i.At += i.Repeat; else i.Dead = true;
-                Lifecycle.CallByName(i.Owner, i.Method);
-            }
-            _invokes.RemoveAll(i => i.Dead);
         }
         #endregion
     }

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         #region Local values
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
-        public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
         public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
         #endregion

@@ -1,7 +1,7 @@
 // Stand-in for Unity engine: UI graphics (Graphic, Text, Image) and mesh effects (Shadow) holding their values; nothing is drawn.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 }
 
 namespace UnityEngine.UI
@@ -39,17 +39,11 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-
         Sprite m_Sprite;
-        Type m_Type;
         float m_FillAmount = 1f;
-        bool m_PreserveAspect;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Type type { get => m_Type; set => m_Type = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
 
         /// <summary>Sizes the rect to the sprite's pixel size (Unity's reference of 100 pixels per unit).</summary>
         public void SetNativeSize()
@@ -62,19 +56,14 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Base of the effects that change a graphic's mesh.</summary>
-    public abstract class BaseMeshEffect : MonoBehaviour
-    {
-        public Graphic graphic => GetComponent<Graphic>();
-    }
+    public abstract class BaseMeshEffect : MonoBehaviour { }
 
     public class Shadow : BaseMeshEffect
     {
         Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
         Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        bool m_UseGraphicAlpha = true;
 
         public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; }
         public Vector2 effectDistance { get => m_EffectDistance; set => m_EffectDistance = value; }
-        public bool useGraphicAlpha { get => m_UseGraphicAlpha; set => m_UseGraphicAlpha = value; }
     }
 }

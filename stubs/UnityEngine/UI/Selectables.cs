@@ -97,14 +97,11 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         RectTransform m_Content;
-        bool m_Horizontal = true, m_Vertical = true;
         // Content starts at the left and the top.
         Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
         ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged ??= new ScrollRectEvent(); set => m_OnValueChanged = value; }
 
         /// <summary>Scroll position, 0..1 on each axis (0 = left / bottom).</summary>
