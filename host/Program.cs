@@ -45,7 +45,7 @@ static class Program
         TextReader input = script != null ? File.OpenText(script) : Console.In;
         bool any = false;
         string line;
-        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+        while ((line = input.ReadLine()) != null)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;

@@ -16,7 +16,7 @@
 //   string ResourcesRoot, PersistentDataPath  folders of Assets/Resources and of the saves (Application.persistentDataPath)
 //   void SetPaused(bool paused)               OnApplicationFocus(false)+OnApplicationPause(true), or Pause(false)+Focus(true), to active scripts
 //   void Reset()                              tests: destroy everything, clear registrations, time and input
-//   string OpenedURL; bool QuitRequested      last Application.OpenURL; Application.Quit called
+//   string OpenedURL                          last Application.OpenURL
 //   Scene ActiveScene; GameObject[] Roots()   the loaded scene and its root objects (kept ones included)
 //   bool Pointer(GameObject target, string kind, Vector2 position)   EventSystems handlers (down/up/click/begindrag/drag/enddrag/drop) on the target or its nearest parent having one; false if none
 //   Action<string> LogSink                    where engine messages go (default: standard output)
@@ -36,7 +36,6 @@ namespace UnityEngine
         public static string ResourcesRoot;
         public static string PersistentDataPath;
         public static string OpenedURL;
-        public static bool QuitRequested;
         public static Action<string> LogSink = s => Console.Out.WriteLine(s);
 
         sealed class SceneDef { public Type[] Roots; public Action<Scene> AfterBuild; }
@@ -86,7 +85,7 @@ namespace UnityEngine
         public static void Run(float seconds)
         {
             int frames = (int)Math.Ceiling(seconds / FrameStep - 1e-4);
-            for (int i = 0; i < frames && !QuitRequested; i++) Step();
+            for (int i = 0; i < frames; i++) Step();
         }
 
         public static void Do(Action action) => MainThread.Scheduler.Run(action);
@@ -108,7 +107,6 @@ namespace UnityEngine
                     if (c is Behaviour b && !b._started && b.isActiveAndEnabled && !Dying(b)) { b._started = true; Lifecycle.Call(b, "Start"); }
                 foreach (Component c in comps)
                     if (c is Behaviour b && b._started && b.isActiveAndEnabled) Lifecycle.Call(b, "Update");
-                Scheduler.TickInvokes();
                 Scheduler.Tick();
                 foreach (Component c in comps)
                     if (c is Behaviour b && b._started && b.isActiveAndEnabled) Lifecycle.Call(b, "LateUpdate");
@@ -246,7 +244,7 @@ namespace UnityEngine
             _live.Clear(); _tracked.Clear(); _pendingDestroy.Clear(); _ops.Clear(); _seen.Clear();
             _scenes.Clear(); _prefabs.Clear(); _hints.Clear(); Resources.Forget(null);
             Scheduler.Clear(); MainThread.Scheduler.Clear(); Time.Reset(); Input.Reset();
-            _pendingScene = null; ActiveScene = default; OpenedURL = null; QuitRequested = false;
+            _pendingScene = null; ActiveScene = default; OpenedURL = null;
         }
     }
 }
