@@ -230,9 +230,19 @@ public class MenuController : PineGameObject
             NetworkManager.Instance.StopConnecting();
         }
         FirebaseModuleManagerController.Instance.Analytic_GC.LogEventCancelMatch(PlayerData_GC.PlayerDataFile.Level);
-        // The tome books taken for the search are given back.
-        if (_UsedXpTomeBook > -1) PlayerData_GC.AddXpTomeBook((XP_TOME_BOOK)_UsedXpTomeBook, 1);
-        if (_UsedTrophyTomeBook > -1) PlayerData_GC.AddTrophyTomeBook((TROPHY_TOME_BOOK)_UsedTrophyTomeBook, 1);
+        // The tome books taken for the search are given back, each with its choice: the slot index
+        // the search cleared when it took the last book.
+        TomeBookBonusController tomeBooks = MenuGUI.GetTabStartBattleGUI().TomeBookDialog;
+        if (_UsedXpTomeBook > -1)
+        {
+            PlayerData_GC.PlayerDataFile.PrevUseXpTomeBook = System.Array.FindIndex(tomeBooks.XpDialog.Slots, slot => (int)slot.TomeBookID == _UsedXpTomeBook);
+            PlayerData_GC.AddXpTomeBook((XP_TOME_BOOK)_UsedXpTomeBook, 1);
+        }
+        if (_UsedTrophyTomeBook > -1)
+        {
+            PlayerData_GC.PlayerDataFile.PrevUseTrophyTomeBook = System.Array.FindIndex(tomeBooks.TrophyDialog.Slots, slot => (int)slot.TomeBookID == _UsedTrophyTomeBook);
+            PlayerData_GC.AddTrophyTomeBook((TROPHY_TOME_BOOK)_UsedTrophyTomeBook, 1);
+        }
         _UsedXpTomeBook = -1;
         _UsedTrophyTomeBook = -1;
         PLAYER_SCENE_DATA.XP_TOME_BOOK_BONUS = 0;

@@ -253,10 +253,15 @@ public class OnlineTests : EngineTest
     public void Job34_GoingToTheBackgroundWhileSearchingCancelsTheSearch()
     {
         PrepareProfile(SaveFolder);
-        StartBattleTabGUI tab = MenuDriver.StartMenu().MenuGUI.GetTabStartBattleGUI();
+        MenuController menu = MenuDriver.StartMenu();
+        StartBattleTabGUI tab = menu.MenuGUI.GetTabStartBattleGUI();
+        menu.PlayerData_GC.AddXpTomeBook(XP_TOME_BOOK.LEVEL_1, 1);
+        tab.TomeBookDialog.RefreshXpInformation();
+        tab.TomeBookDialog.XpDialog.OnBookSlotTouch(0);
         tab.OnBtnStarBattleOnlinePressed();
         for (int i = 0; i < 30 * 10 && !PhotonNetwork.inRoom; i++) Engine.Step();
         Assert.True(PhotonNetwork.inRoom);
+        Assert.Equal(0, Saved().PlayerXpTomeBookRemain[0].number);
 
         Engine.SetPaused(true);
         Engine.SetPaused(false);
@@ -266,6 +271,9 @@ public class OnlineTests : EngineTest
         Assert.False(NetworkManager.Instance.IsConnected());
         Assert.Equal(GAME_MODE.OFFLINE, GAME_SETTING.GAME_MODE);
         Assert.True(LogHas("REALM_WAR_FIND_MATCH CANCEL_MATCH=USER_LEVEL_1"));
+        SavedPlayerData saved = (SavedPlayerData)GameDataHelper.LoadPlayerData();
+        Assert.Equal(1, saved.PlayerXpTomeBookRemain[0].number);
+        Assert.Equal(0, saved.PrevUseXpTomeBook);
         AssertNoScriptErrors();
     }
     #endregion
