@@ -248,6 +248,10 @@ public class AudioController : PineGameObject
                         break;
                     }
                 }                    
+                if (FireLoopAudioSource == null)
+                {
+                    return;
+                }
             }
 
             // Cancel any running fire fade so two fades do not write the volume on alternate
@@ -322,11 +326,11 @@ public class AudioController : PineGameObject
                 {
                     // Fades to silence, swaps the clip, then fades up to MUSIC_VOLUME. With the
                     // defaults that is 0.2 s down plus 0.25 s up.
-                    StartCoroutine(FadeAudio(MusicSource, 0f, fadeOutDuration, callback: () => 
+                    _MusicCoroutine = StartCoroutine(FadeAudio(MusicSource, 0f, fadeOutDuration, callback: () => 
                     {
                         MusicSource.clip = music;
                         MusicSource.Play();
-                        StartCoroutine(FadeAudio(MusicSource, MUSIC_VOLUME, fadeInDuration));
+                        _MusicCoroutine = StartCoroutine(FadeAudio(MusicSource, MUSIC_VOLUME, fadeInDuration));
                     }));
                 }
                 else
