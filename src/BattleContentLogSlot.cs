@@ -99,14 +99,14 @@ public class BattleContentLogSlot : PineGameObject {
 		System.DateTime now = System.DateTime.UtcNow;
 		// The saved time is subtracted from UtcNow, so it should be a UTC time.
 		System.TimeSpan timespan = now - datetime;
-		// More than 7 whole days shows a month/day/year date. From 2 to 7 days shows days plus
+		// More than 7 whole days shows a month/day/year date. From 1 to 7 days shows days plus
 		// hours and minutes. For example, 3 days 4 hours gives "3 day 4 hour ago" with no space
 		// between the parts.
 		if (timespan.Days > 7) {
 			retStr = PineUtil.CreateStrings (
 				datetime.Month.ToString (), "/", datetime.Day.ToString (), "/", datetime.Year.ToString ()
 			);
-		} else if(timespan.Days > 1){
+		} else if(timespan.Days >= 1){
 			string hourStr = timespan.Hours > 0 ? PineUtil.CreateStrings(timespan.Hours.ToString(), " hour") : string.Empty;
 			string minsStr = timespan.Minutes > 0 ? PineUtil.CreateStrings(timespan.Minutes.ToString(), " mins") : string.Empty;
 			retStr = PineUtil.CreateStrings (
