@@ -54,6 +54,10 @@ public class ClientAngel : ClientSoldier
 
     void ShootArrow()
     {
+        if (this._EnemyTarget == null)
+        {
+            return;
+        }
         Vector3 pos = new Vector3();
         // Castles get a square jitter of 85% of their bound range around the bound centre. For
         // example, a range of 2 gives ±1.7 on both axes.

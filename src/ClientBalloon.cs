@@ -120,6 +120,10 @@ public class ClientBalloon : ClientSoldier
 
     void DropBomb()
     {
+        if (this._EnemyTarget == null)
+        {
+            return;
+        }
         ClientBalloonBomb bomb = null;
 
         if(GAME_SETTING.IS_USE_POOLING_SYSTEM)

@@ -65,8 +65,9 @@ public class ClientDruid : ClientSoldier
 
     private void ShotArrow()
     {
-        // A target without a transform means there is nothing to aim at, so no projectile is made.
-        if (this._EnemyTarget.GetTransform() == null)
+        // A lost target or one without a transform means there is nothing to aim at, so no
+        // projectile is made.
+        if (this._EnemyTarget == null || this._EnemyTarget.GetTransform() == null)
         {
             return;
         }

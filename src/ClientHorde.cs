@@ -69,7 +69,7 @@ public class ClientHorde : ClientSoldier
     }
     private void Shoot()
     {
-        if (_EnemyTarget.GetTransform() == null)
+        if (_EnemyTarget == null || _EnemyTarget.GetTransform() == null)
             return;
         ClientSpearmanHarpoon harpoon = null;
         if (GAME_SETTING.IS_USE_POOLING_SYSTEM)

@@ -64,7 +64,7 @@ public class ClientHuntress : ClientSoldier
 
     void ShotArrow()
     {
-        if (this._EnemyTarget.GetTransform() == null)
+        if (this._EnemyTarget == null || this._EnemyTarget.GetTransform() == null)
         {
             return;
         }

@@ -43,9 +43,8 @@ public class ClientPriest : ClientSoldier
 
     private void ShotArrow()
     {
-        // This returns when the target's transform is gone. _EnemyTarget itself is not
-        // null-checked here.
-        if (_EnemyTarget.GetTransform() == null)
+        // This returns when the target is lost or its transform is gone.
+        if (_EnemyTarget == null || _EnemyTarget.GetTransform() == null)
             return;
         ClientPriestAttackEff arrow = null;
         if (GAME_SETTING.IS_USE_POOLING_SYSTEM)

@@ -81,7 +81,7 @@ public class ClientShaman : ClientSoldier
     }
     private void ShotArrow()
     {
-        if (_EnemyTarget.GetTransform() == null)
+        if (_EnemyTarget == null || _EnemyTarget.GetTransform() == null)
             return;
         ClientShamanAttackEff shamanAttackEff = null;
 

@@ -160,7 +160,7 @@ public class ClientWingsRider : ClientSoldier {
     /// factor.
     /// </summary>
     private void Shoot() {
-        if (_EnemyTarget.GetTransform() == null) {
+        if (_EnemyTarget == null || _EnemyTarget.GetTransform() == null) {
             return;
         }
 
