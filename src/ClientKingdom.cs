@@ -342,9 +342,13 @@ public class ClientKingdom : PineGameObject {
     {
         for (int i = 0; i < data.TeamSoldiers.Length; i++)
         {
-            // Army is indexed directly by TeamID here, which assumes each team's ID equals its
-            // position in Army. Null team entries are skipped.
-            if (data.TeamSoldiers[i] != null) { Army[data.TeamSoldiers[i].TeamID].ImportNetworkData(data.TeamSoldiers[i]); }
+            // Each team is looked up in Army by its TeamID. Null team entries and teams no longer
+            // in Army are skipped.
+            if (data.TeamSoldiers[i] != null)
+            {
+                ClientTeamSoldier team = GetTeamSoldierFromKingdom(data.TeamSoldiers[i].TeamID);
+                if (team != null) { team.ImportNetworkData(data.TeamSoldiers[i]); }
+            }
         }
 
         for (int i = 0; i < data.Pillars.Length; i++)
