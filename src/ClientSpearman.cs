@@ -132,7 +132,7 @@ public class ClientSpearman : ClientSoldier {
     }
 
     private void Shoot(bool isStraight = false, float durationScale = 1f) {
-        if (_EnemyTarget.GetTransform() == null) {
+        if (_EnemyTarget == null || _EnemyTarget.GetTransform() == null) {
             return;
         }
 
@@ -216,7 +216,7 @@ public class ClientSpearman : ClientSoldier {
         _IsAttackOnceInBerserk = false;
         _TimeToAttackInBerserk = 0;
 
-        if (_EnemyTarget.GetTransform() != null) {
+        if (_EnemyTarget != null && _EnemyTarget.GetTransform() != null) {
             Vector3 offset = _EnemyTarget.GetTransform().position - C_Transform.position;
             ExtensionHelper.FlipFollowClientDirection(C_Transform, offset.x, 
                 GameManagerController.Instance.GetFlipFromWorld());
