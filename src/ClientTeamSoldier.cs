@@ -149,8 +149,8 @@ public class ClientTeamSoldier : PineGameObject {
         for (int i = 0; i < teamData.Soldiers.Length; i++) {
             teamData.Soldiers[i].KingdomID = KingdomID;
             teamData.Soldiers[i].TeamID = TeamID;
-            // SoldierID is the build order (0, 1, 2, ...). ImportNetworkData uses it as an index
-            // into Soldiers.
+            // SoldierID is the build order (0, 1, 2, ...). ImportNetworkData finds each soldier by
+            // it.
             teamData.Soldiers[i].SoldierID = SoldierCount;
             string prefabPath = isHome ? teamData.Soldiers[i].pathToLoadBluePrefab : teamData.Soldiers[i].pathToLoadRedPrefab;
             ClientSoldier soldier = null;
@@ -376,9 +376,15 @@ public class ClientTeamSoldier : PineGameObject {
         C_Transform.position = new Vector3(xPos, yPos, zPos);
         for (int i = 0; i < data.soldiers.Length; i++) {
             if (data.soldiers[i] != null) {
-                Soldiers[data.soldiers[i].SoldierID].ImportNetworkData(data.soldiers[i]);
+                ClientSoldier soldier = GetSoldierFromTeam(data.soldiers[i].SoldierID);
+                if (soldier != null) {
+                    soldier.ImportNetworkData(data.soldiers[i]);
+                }
             } else {
-                Soldiers[data.soldiers[i].SoldierID].SetDeathState();
+                ClientSoldier deadSoldier = GetSoldierFromTeam(i);
+                if (deadSoldier != null) {
+                    deadSoldier.SetDeathState();
+                }
             }
         }
     }
