@@ -56,9 +56,9 @@ public class ClipSpineBuffEffectReviewController : ClipSpineReviewController {
 				for(int i = 0; i < length; i++){
 					DummySpineList[i].SkeGraphic
 						.AnimationState.SetAnimation(0, DUMMY_ANIMATION_NAME.INJURED, false);
-					// Each pass in this loop stops the previous dummy's coroutine, so only the
-					// last dummy's buff runs until it ends.
-					if(BuffAnimationCoroutine != null){
+					// Only the first pass in this loop stops the previous event's coroutine, so
+					// every dummy's buff runs until it ends.
+					if(i == 0 && BuffAnimationCoroutine != null){
 						StopCoroutine(BuffAnimationCoroutine);
 						BuffAnimationCoroutine = null;
 					}
