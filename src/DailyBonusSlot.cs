@@ -281,6 +281,7 @@ public class DailyBonusSlot : PineGameObject
         if (_TreasureBackEffect != null)
         {
             _TreasureBackEffect.Simulate(0);
+            _TreasureBackEffect.Play();
         }
     }
 

@@ -49,6 +49,7 @@ public class DailyBonusSlotEffect : PineGameObject
         {
             // Simulate(0f) restarts the effect from its first frame.
             GlowEffect.Simulate(0f);
+            GlowEffect.Play();
         }
         else
         {
@@ -57,6 +58,7 @@ public class DailyBonusSlotEffect : PineGameObject
         if (IsFlyingDuskAvailable)
         {
             FlyingDuskEffect.Simulate(0f);
+            FlyingDuskEffect.Play();
         }
         else
         {
