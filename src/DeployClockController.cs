@@ -103,6 +103,7 @@ public class DeployClockController : PineGameObject
             IsReadyToRun = true;
             CanvasGroup_CG.alpha = 1;
             C_Transform.localScale = PineUtil.VECTOR_3_ONE;
+            C_Transform.SetLocalScaleX(_Normal);
             callback?.Invoke();
         }
     }
