@@ -206,7 +206,7 @@ public class Druid : ServerSoldier
 
                                 // Once any unstunned target is held, stunned soldiers are skipped
                                 // for the rest of the search.
-                                if (!haveStunningTarget && target != null && !((ServerSoldier)target).IsHaveBuff(BUFF_EFFECT_TYPE.DEBUFF_STUNNING))
+                                if (!haveStunningTarget && target is ServerSoldier && !((ServerSoldier)target).IsHaveBuff(BUFF_EFFECT_TYPE.DEBUFF_STUNNING))
                                 {
                                     haveStunningTarget = true;
                                 }
