@@ -44,15 +44,14 @@ public class DruidMagicRope : PineGameObject
         _SkeletonAnimation.state.SetEmptyAnimation(0, 0f);
         // Once the tie animation has played to its end, the looping idle animation takes over on
         // the same track.
-        _SkeletonAnimation.state.End += OnSpineAnimationEnd;
+        _SkeletonAnimation.state.Complete += OnSpineAnimationEnd;
     }
 
     private void OnSpineAnimationEnd(Spine.TrackEntry trackEntry)
     {
         if (trackEntry.Animation.Name.Equals(_TieAnim))
         {
-            // End also fires when the tie animation is interrupted by another SetAnimation; only a
-            // finished one should start the idle loop.
+            // Only a tie animation that has played to its end starts the idle loop.
             if (trackEntry.IsComplete)
             {
                 _SkeletonAnimation.state.SetAnimation(0, _IdleAnim, true);
