@@ -18,9 +18,9 @@ public class EndBattleAnimation : PineGameObject
 	{
 		GUIEndBattle_Controller = guiEndBattle;
 
-		// The End handler is added on every call, so calling Initialize twice makes each animation
-		// end fire the handler twice.
-		SkeletonGraphicSpine.AnimationState.End += AnimationState_End;
+		// The Complete handler is added on every call, so calling Initialize twice makes each animation
+		// completion fire the handler twice.
+		SkeletonGraphicSpine.AnimationState.Complete += AnimationState_End;
 		// The skeleton starts fully transparent and appears only when PlayAnimation sets alpha to
 		// 1.
 		SkeletonGraphicSpine.color = new Color (1f, 1f, 1f, 0f);
@@ -46,7 +46,7 @@ public class EndBattleAnimation : PineGameObject
 
 	protected virtual void OnAnimationAppreanceEnd()
 	{
-		// The looping clip is set after a 0.02 s delay, not inside the End callback that is
+		// The looping clip is set after a 0.02 s delay, not inside the Complete callback that is
 		// changing the track.
 		GameManagerController.Instance.OuterDelayMethod_GC.AddNewDelayMethod(() => {
 			SkeletonGraphicSpine.AnimationState.SetAnimation(0, STAY_ANIMATION_NAME, true);
