@@ -60,6 +60,7 @@ public class EquippmentHideSlotGUI : PineGameObject
         if(isLock)
         {
             UnlockBtn.gameObject.SetActive(false);
+            RequireUnlockLvTxt.text = REQUIRE_TEXT + RequireLevel.ToString();
             RequireUnlockLvTxt.gameObject.SetActive(true);
         }
         else
