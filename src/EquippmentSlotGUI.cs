@@ -248,6 +248,7 @@ public class EquippmentSlotGUI : PineGameObject
             // Restarts the particles from time 0 even when the effect already exists; the orbit
             // coroutine is only started once.
             _NewCardEffect.Simulate(0, true);
+            _NewCardEffect.Play(true);
             if(_NewCardEffectAnimCoroutine == null)
             _NewCardEffectAnimCoroutine = StartCoroutine(NewCardEffectAnimationCoroutine());
         }
