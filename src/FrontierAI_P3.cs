@@ -131,7 +131,7 @@ public class FrontierAI_P3 : FrontierAI
     {
         int totalSoldierEnergy = 0, totalEnemyEnergy = 0;
         int soldierCount = this.GetSoldierCount(ref totalSoldierEnergy);
-        int enemySoldierCount = this.GetSoldierCount(ref totalEnemyEnergy);
+        int enemySoldierCount = this.GetEnemySoldierCount(ref totalEnemyEnergy);
 
         bool isAttack = this.CheckInAttackPhase(soldierCount, enemySoldierCount);
         bool isRushAttack = this.CheckInRushAttackPhase(totalSoldierEnergy, totalEnemyEnergy);
@@ -405,7 +405,7 @@ public class FrontierAI_P3 : FrontierAI
         return soldierCount;
     }
 
-    private int GetEnemySoldierCount(int totalEnergy)
+    private int GetEnemySoldierCount(ref int totalEnergy)
     {
         int teamSoldiersLen = _EnemyKingdom.TeamSoldiers.Count;
         int soldierCount = 0;
@@ -414,7 +414,8 @@ public class FrontierAI_P3 : FrontierAI
             if (_EnemyKingdom.TeamSoldiers[i].TeamBestJob != SOLDIER_CLASS.BOW_MAN)
             {
                 soldierCount += _EnemyKingdom.TeamSoldiers[i].Soldiers.Count;
-                totalEnergy += this.kingdom.TeamSoldiers[i].Soldiers[0].Design_Data.Cost;
+                if (_EnemyKingdom.TeamSoldiers[i].Soldiers.Count > 0)
+                    totalEnergy += _EnemyKingdom.TeamSoldiers[i].Soldiers[0].Design_Data.Cost;
             }
         }
 
@@ -574,16 +575,16 @@ public class FrontierAI_P3 : FrontierAI
         CharacterSoldierKind attackChar = this.GetAttackCharacterType(characters.ToArray());
         characters.Remove(attackChar);
 
-        CharacterSoldierKind rushAttackChar = this.GetAttackCharacterType(characters.ToArray());
+        CharacterSoldierKind rushAttackChar = this.GetHighAttackCharacterType(characters.ToArray());
         characters.Remove(rushAttackChar);
 
-        CharacterSoldierKind defendChar = this.GetAttackCharacterType(characters.ToArray());
+        CharacterSoldierKind defendChar = this.GetDefendCharacterType(characters.ToArray());
         characters.Remove(defendChar);
 
-        CharacterSoldierKind rushDefendChar = this.GetAttackCharacterType(characters.ToArray());
+        CharacterSoldierKind rushDefendChar = this.GetHighDefendCharacterType(characters.ToArray());
         characters.Remove(rushDefendChar);
 
-        CharacterSoldierKind supportChar = this.GetAttackCharacterType(characters.ToArray());
+        CharacterSoldierKind supportChar = this.GetSupportCharacterType(characters.ToArray());
 
         // Five slots, matching the five index constants.
         KeyValuePair<SOLDIER_RACE, SOLDIER_CLASS>[] keyValueArr = new KeyValuePair<SOLDIER_RACE, SOLDIER_CLASS>[5];
