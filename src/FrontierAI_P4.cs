@@ -473,9 +473,9 @@ public partial class FrontierAI_P4 : FrontierAI
             }
 
             // Only slots with a HIGH_ATTACK battle type are candidates; a slot listing that type
-            // twice is added twice and so picked more often, and with no such slot Random.Range
-            // returns 0 and indexing the empty list throws.
-            _SelectedIndex = validChecker[Random.Range(0, validChecker.Count)];
+            // twice is added twice and so picked more often, and with no such slot a random
+            // equipped slot is chosen.
+            _SelectedIndex = validChecker.Count > 0 ? validChecker[Random.Range(0, validChecker.Count)] : Random.Range(0, EquipedAICharacterKind.Length);
         }
     }
 
@@ -1565,8 +1565,17 @@ public partial class FrontierAI_P4 : FrontierAI
 
         // Generate Alternate kind
         int generated = 0;
-        // Slots with no counter match are filled at random from unused pool entries; this loops
-        // without end if fewer usable entries remain than are needed.
+        // Slots with no counter match are filled at random from unused pool entries; only as
+        // many slots are filled as usable entries remain.
+        int usableAlternates = 0;
+        for (int i = 0, length = alternateAICharacters.Length; i < length; ++i)
+        {
+            if (alternateAICharacters[i].SoldierRace != SOLDIER_RACE.NONE && alternateAICharacters[i].SoldierClass != SOLDIER_CLASS.NONE)
+            {
+                usableAlternates += 1;
+            }
+        }
+        alternateAISoldierOffset = Mathf.Min(alternateAISoldierOffset, usableAlternates);
         while (generated < alternateAISoldierOffset)
         {
             int pick = Random.Range(0, alternateAICharacters.Length);
