@@ -18,6 +18,7 @@ public class GUIButtonReviewController : PineGameObject
 	public Button ReviewDialogOkBtn;
 
 	private Sequence _SequenceDialogAnimation = null;
+	private float _SpeedBeforePause = 1f;
 	private const float _ReviewDialogAnimDuration = 0.25f;
 
 	void Start () 
@@ -36,7 +37,7 @@ public class GUIButtonReviewController : PineGameObject
 		// 0.
 		if (Time.timeScale == 0) 
 		{
-			Time.timeScale = 1f;
+			Time.timeScale = _SpeedBeforePause;
 			PlayBtn.gameObject.SetActive (false);
 			PauseBtn.gameObject.SetActive (true);
 		}
@@ -46,6 +47,7 @@ public class GUIButtonReviewController : PineGameObject
 	{
 		if (Time.timeScale > 0) 
 		{
+			_SpeedBeforePause = Time.timeScale;
 			Time.timeScale = 0;
 			PlayBtn.gameObject.SetActive (true);
 			PauseBtn.gameObject.SetActive (false);

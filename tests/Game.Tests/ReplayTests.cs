@@ -70,6 +70,10 @@ public class ReplayTests : EngineTest
             Assert.InRange(KeyFrame() - frame, 29, 31);
             review.OnSpeedBtnTouch();
             Assert.Equal(2f, Time.timeScale);
+            // Pause and play again keep x2.
+            review.OnPauseBtnTouch();
+            review.OnPlayBtnTouch();
+            Assert.Equal(2f, Time.timeScale);
             frame = KeyFrame();
             Engine.Run(1f);
             Assert.InRange(KeyFrame() - frame, 59, 61);
