@@ -49,6 +49,10 @@ public class GUISeletecScallingEffect : PineGameObject
         }
         // If StartEffectLoop has never run, OriginScale is the default zero vector.
         C_RectTransform.localScale = OriginScale;
+        if (callback != null)
+        {
+            callback();
+        }
     }
 
     public void HideEffect()
