@@ -2197,7 +2197,7 @@ public class GameDesign
             public override void UnLoad()
             {
 
-                for (int i = 0; i < _propertyDetail.Length; i++)
+                for (int i = 0; _propertyDetail != null && i < _propertyDetail.Length; i++)
                 {
                     
 	
@@ -4361,7 +4361,7 @@ public class GameDesign
             public override void UnLoad()
             {
 
-                for (int i = 0; i < _propertyDetail.Length; i++)
+                for (int i = 0; _propertyDetail != null && i < _propertyDetail.Length; i++)
                 {
                     
 	
@@ -4734,7 +4734,7 @@ public class GameDesign
             public override void UnLoad()
             {
 
-                for (int i = 0; i < _propertyDetail.Length; i++)
+                for (int i = 0; _propertyDetail != null && i < _propertyDetail.Length; i++)
                 {
                     
 	
