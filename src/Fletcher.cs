@@ -300,8 +300,8 @@ public class Fletcher : ServerSoldier
 
                 float yLinePosition = _TeamController.GetYLineForPosition(currentPosition);
 
-                // Sign of the horizontal gap, +1 or -1; it is NaN when both x values are equal.
-                float way = (enemyPosition.x - currentPosition.x) / Mathf.Abs(enemyPosition.x - currentPosition.x);
+                // Sign of the horizontal gap, +1 or -1; equal x values give +1.
+                float way = Mathf.Sign(enemyPosition.x - currentPosition.x);
                 // Near a fence the archer first aligns to the team's y line in 0.05 x steps, then
                 // heads straight along x.
                 if (GameManagerController.Instance.Field_GC.CheckSoldierIntersectWithFence(currentPosition, Design_Data.BoundRange * 3))

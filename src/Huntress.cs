@@ -142,8 +142,8 @@ public class Huntress : ServerSoldier
                 Vector3 curPosition = GetPosition();
                 Vector3 distance = Vector3.zero;
                 float distancecFromMe = _TeamController.GetYLineForPosition(curPosition);
-                // Gives +1 or -1. It divides by zero when the x values are equal.
-                float way = (enemyPos.x - curPosition.x) / Mathf.Abs(enemyPos.x - curPosition.x);
+                // Gives +1 or -1. Equal x values give +1.
+                float way = Mathf.Sign(enemyPos.x - curPosition.x);
                 // Near a fence, the soldier first snaps to its lane's y in 0.05 steps, then heads
                 // for the cannon x on its side, and drops the enemy target meanwhile.
                 if (GameManagerController.Instance.Field_GC.CheckSoldierIntersectWithFence(curPosition, ((Design_Data.BoundRange * 3))))

@@ -91,9 +91,9 @@ public class ServerSoldier : IServerBattleObject, CustomPhysics.IPhysicsBody
                 var position = GetPosition();
                 var direction = Vector3.zero;
                 var nearestLine = _TeamController.GetYLineForPosition(position);
-                // Gives +1 when the enemy is at larger x and -1 when it is at smaller x; it is the
-                // horizontal heading used for routing around the fence.
-                float isDownDirection = (enemyPosition.x - position.x) / Mathf.Abs(enemyPosition.x - position.x);
+                // Gives +1 when the enemy is at larger or equal x and -1 when it is at smaller x; it
+                // is the horizontal heading used for routing around the fence.
+                float isDownDirection = Mathf.Sign(enemyPosition.x - position.x);
 
                 // Ground units whose straight line to the enemy crosses the fence are routed
                 // through a lane instead of walking straight. Air units ignore the fence.

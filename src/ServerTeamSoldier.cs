@@ -456,7 +456,7 @@ public class ServerTeamSoldier
                 {
                     // Find the nearest road to go to then go to the target
                     float fLine = GetYLineForPosition(Position);
-                    float side = (enermyTarget.GetPosition().x - Position.x) / Mathf.Abs(enermyTarget.GetPosition().x - Position.x);
+                    float side = Mathf.Sign(enermyTarget.GetPosition().x - Position.x);
 
                     if(Mathf.Abs( Position.y - fLine) >= 0.05f)
                     {
