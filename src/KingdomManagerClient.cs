@@ -1265,7 +1265,7 @@ public class KingdomManagerClient : PineGameObject
             ClientSoldier s = k.GetSoldierFromKingdom(teamID, soldierID);
             if (s != null)
             {
-                s.StartSkill(new Vector3(thisPosX, thisPosY, 0));
+                s.StartSkill(new Vector3(thisPosX * WorldScale.x, thisPosY, 0));
             }
         }
     }
@@ -1278,7 +1278,7 @@ public class KingdomManagerClient : PineGameObject
             ClientSoldier s = k.GetSoldierFromKingdom(teamID, soldierID);
             if (s != null)
             {
-                s.EndSkill(new Vector3(thisPosX, thisPosY, 0));
+                s.EndSkill(new Vector3(thisPosX * WorldScale.x, thisPosY, 0));
             }
         }
     }
