@@ -59,14 +59,16 @@ public class MenuSelectTab : PineGameObject {
 		} else {
 			// Running tweens are killed first so they cannot overwrite the instant placement
 			// afterwards.
-			if (DOTween.IsTweening(gameObject)) {
-				DOTween.Kill(gameObject, false);
+			if (DOTween.IsTweening(gameObject.transform)) {
+				DOTween.Kill(gameObject.transform, false);
 			}
 			C_Transform.localPosition = _OriPosition + AnimOffset;
-			if (DOTween.IsTweening(ContentGUI.gameObject)) {
-				DOTween.Kill(ContentGUI.gameObject, false);
+			if (DOTween.IsTweening(ContentGUI.transform)) {
+				DOTween.Kill(ContentGUI.transform, false);
 			}
 			ContentGUI.transform.localPosition = _OriContentPosition + AnimContentOffset;
+			DOTween.Kill(TabImg.rectTransform, false);
+			DOTween.Kill(TitleTxt.rectTransform, false);
 			TabImg.rectTransform.localScale = AnimIconScale;
 			TitleTxt.rectTransform.localScale = PineUtil.VECTOR_3_ONE;
 			ChosenPlateImg.color = Color.white;
@@ -84,14 +86,16 @@ public class MenuSelectTab : PineGameObject {
 			// Multiplying by zero also zeroes alpha, making the plate fully transparent.
 			ChosenPlateImg.color = Color.white * 0;
 		} else {
-			if (DOTween.IsTweening(gameObject)) {
-				DOTween.Kill(gameObject, false);
+			if (DOTween.IsTweening(gameObject.transform)) {
+				DOTween.Kill(gameObject.transform, false);
 			}
 			C_Transform.localPosition = _OriPosition;
-			if (DOTween.IsTweening(ContentGUI.gameObject)) {
-				DOTween.Kill(ContentGUI.gameObject, false);
+			if (DOTween.IsTweening(ContentGUI.transform)) {
+				DOTween.Kill(ContentGUI.transform, false);
 			}
 			ContentGUI.transform.localPosition = _OriContentPosition;
+			DOTween.Kill(TabImg.rectTransform, false);
+			DOTween.Kill(TitleTxt.rectTransform, false);
 			TabImg.rectTransform.localScale = _OriIconScale;
 			TitleTxt.rectTransform.localScale = PineUtil.VECTOR_3_ZERO;
 			ChosenPlateImg.color = Color.white * 0;
