@@ -82,7 +82,10 @@ public class NetworkPhoton : Photon.PunBehaviour
 
     private void Update ()
     {
-        this._SphereHome.UpdateSphere ();
+        if (this._SphereHome != null)
+        {
+            this._SphereHome.UpdateSphere ();
+        }
     }
 
     #endregion
