@@ -120,7 +120,7 @@ public class NetworkServerController : PineGameObject
 
     public void SendImmediateNeedUpdate( string clientID )
     {
-        StringBuilder broadcastStri = new StringBuilder(NETWORK_COMMAND.IMMEDIATE_NEED_UPDATE.ToString());
+        StringBuilder broadcastStri = new StringBuilder(((int)NETWORK_COMMAND.IMMEDIATE_NEED_UPDATE).ToString());
         broadcastStri.Append(" ");
         broadcastStri.Append(clientID);
 
