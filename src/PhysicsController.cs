@@ -162,12 +162,12 @@ public class PhysicsController : PineGameObject
         // inside the AABB
         if(inside)
         {
-            m.Normal = -n;
+            m.Normal = -normal / d;
             m.Penetration = r - d;
         }
         else
         {
-            m.Normal = n;
+            m.Normal = normal / d;
             m.Penetration = r - d;
         }
 
