@@ -44,7 +44,7 @@ public class Command
         command.P = new string[Parameters.Length];
         for (int i = 0; i < Parameters.Length; i++)
         {
-            command.P[i] = Parameters[i].ToString();
+            command.P[i] = Parameters[i] != null ? Parameters[i].ToString() : string.Empty;
         }
 
         return command;
