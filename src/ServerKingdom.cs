@@ -65,9 +65,8 @@ public class ServerKingdom
         for (int i = 0; i < kingdomData.Army.Length; i++)
         {
             ServerTeamSoldier teamSoldier = new ServerTeamSoldier();
-            // Each army's collision layer is named by its array index, so the first army uses
-            // "Team1".
-            teamSoldier.Initialize(kingdomData.Army[i], LayerMask.NameToLayer("Team" + (i + 1)) ,i);
+            // Each army's collision layer is named by the kingdom ID, as in AddNewArmy.
+            teamSoldier.Initialize(kingdomData.Army[i], LayerMask.NameToLayer("Team" + (this.KingdomID + 1)) ,this.KingdomID);
             this.TeamSoldiers.Add(teamSoldier);
             this.TeamCount += 1;
         }
@@ -85,9 +84,8 @@ public class ServerKingdom
             {
                 pillar = new ServerWall();
             }
-            // Pillar layers and the kingdomID argument come from the pillar index, not from the
-            // kingdom.
-            pillar.Initialize(kingdomData.Pillars[i], LayerMask.NameToLayer("Team"+(i+1)), i);
+            // Pillar layers and the kingdomID argument come from the kingdom.
+            pillar.Initialize(kingdomData.Pillars[i], LayerMask.NameToLayer("Team"+(this.KingdomID+1)), this.KingdomID);
             this.Pillars.Add(pillar);
         }
 
@@ -246,8 +244,7 @@ public class ServerKingdom
     public void AddNewArmy(Ser_TeamController teamData)
     {
         ServerTeamSoldier teamSoldier = new ServerTeamSoldier();
-        // The layer here comes from the kingdom ID, unlike in Initialize, where it comes from the
-        // army index.
+        // The layer here comes from the kingdom ID, as in Initialize.
         teamSoldier.Initialize(teamData, LayerMask.NameToLayer("Team" + (this.KingdomID + 1)), this.KingdomID);
         this.TeamSoldiers.Add(teamSoldier);
         this.TeamCount = Mathf.Max(this.TeamCount, teamData.TeamID) + 1; // a cloned team keeps its ID
