@@ -61,7 +61,7 @@ public class ServerTeamSoldier
         for (int i = 0; i < teamData.Soldiers.Length; i++)
         {
             ServerSoldier soldier = DesignHelper.Instance.CreateSoldier( (SOLDIER_RACE)teamData.Soldiers[i].Race, (SOLDIER_CLASS)teamData.Soldiers[i].JobClass );
-            soldier.Initialize(teamData.Soldiers[i], this, TeamLayer);
+            soldier.Initialize(teamData.Soldiers[i], this, teamLayer);
             Soldiers.Add(soldier);
             _SoldierCount++;
         }
