@@ -270,7 +270,7 @@ public class Shaman : ServerSoldier
 					// loop.
 					if (!isFullAttackerDebufOnEnemy)
 					{
-						if ((nearestTarget != null))
+						if (nearestTarget is ServerSoldier)
 						{
 							if (!((ServerSoldier) nearestTarget).IsHaveBuff(BUFF_EFFECT_TYPE.DEBUFF_ATTACK_DOWN))
 							{
