@@ -119,7 +119,7 @@ public class ShopTreasureTomeBookSlot : PineGameObject, IShopItemElement
 		// Random.Range with int arguments excludes the upper bound, so the roll is an integer from
 		// 1 to 100.
 		float randomValue = UnityEngine.Random.Range(1, 101);
-		float selectedRate = 0f;
+		float selectedRate = -1f;
 		// If no rate is below the roll, the last book type is the fallback.
 		int selectedIndex = bookRates.Length - 1;
 
@@ -182,7 +182,7 @@ public class ShopTreasureTomeBookSlot : PineGameObject, IShopItemElement
 		// Same roll and selection rule as the knowledge book pick, using the trophy rates and
 		// TROPHY_TOME_BOOK order.
 		float randomValue = UnityEngine.Random.Range(1, 101);
-		float selectedRate = 0f;
+		float selectedRate = -1f;
 		int selectedIndex = bookRates.Length - 1;
 
 		for (int i = 0; i < bookRates.Length; i++)
