@@ -567,7 +567,7 @@ public class SpawnController : PineGameObject
             bool lastFirstRoundDeploy = _FirstRoundDeploy;
             _FirstRoundDeploy = false;
             // Only frames after the first one inside the field do the placement check. The frame
-            // of entry plays the grow animation and sets _CanDeploy true without checking.
+            // of entry plays the grow animation and leaves _CanDeploy false.
             if (lastFirstRoundDeploy == _FirstRoundDeploy)
             {
                 Vector3 castlePos = Vector3.zero;
@@ -644,7 +644,7 @@ public class SpawnController : PineGameObject
                 }
 
                 _DeployTxtObject.DisplayDeployText(true);
-                _CanDeploy = true;
+                _CanDeploy = false;
             }
         }
         else
