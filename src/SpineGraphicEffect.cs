@@ -20,9 +20,9 @@ public class SpineGraphicEffect
         this.SkeletonGraphicEffect.Skeleton.SetToSetupPose();
         this.SkeletonGraphicEffect.color = Color.white * 0f;
 
-        // End fires when a track entry ends, so the effect is destroyed after its first played
-        // animation finishes.
-        this.SkeletonGraphicEffect.AnimationState.End += AnimationState_End;
+        // Complete fires when a track entry's animation finishes, so the effect is destroyed after
+        // its first played animation finishes.
+        this.SkeletonGraphicEffect.AnimationState.Complete += AnimationState_End;
     }
 
     private void AnimationState_End(TrackEntry trackEntry)
@@ -37,7 +37,7 @@ public class SpineGraphicEffect
     {
         this.SkeletonGraphicEffect.color = Color.white;
         this.SkeletonGraphicEffect.Skeleton.SetToSetupPose();
-        // Non-looping, so End will fire and clean up.
+        // Non-looping, so Complete will fire and clean up.
         this.SkeletonGraphicEffect.AnimationState.SetAnimation(0, name, false);
     }
 
