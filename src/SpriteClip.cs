@@ -48,7 +48,7 @@ public class SpriteClip : PineGameObject
     {
         if (State != CLIP_STATE.PLAYING)
         {
-            DisplayClip(isAnim, null);
+            DisplayClip(true, null, isAnim);
             State = CLIP_STATE.PLAYING;
 
             _UpdateClipCoroutine = StartCoroutine(UpdateClip());
