@@ -68,7 +68,7 @@ public class StaminaObject
         staminaData.CurrentStamina          = byte.Parse(((int)_CurrentStamina).ToString());
         staminaData.MaxStamina              = byte.Parse(((int)_MaxStamina).ToString());
         staminaData.StaminaPerTotalTime     = short.Parse(((int)(_StaminaPerTotalTime * 10000)).ToString());
-        staminaData.TotalTimeUpdate         = short.Parse(_TotalTimeUpdate.ToString());
+        staminaData.TotalTimeUpdate         = short.Parse(((int)_TotalTimeUpdate).ToString());
 
         return staminaData;
     }
