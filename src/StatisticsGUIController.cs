@@ -95,8 +95,12 @@ public class StatisticsGUIController : PineGameObject
 
         if (!isShowCloseBtn)
         {
-            // This only hides the button; the single-argument overload never turns it back on.
+            // Hides the button; outside replay mode it is shown again when requested.
             this.CloseBtn.gameObject.SetActive(false);
+        }
+        else if (GAME_SETTING.GAME_MODE != GAME_MODE.REPLAY)
+        {
+            this.CloseBtn.gameObject.SetActive(true);
         }
     }
 
