@@ -143,7 +143,7 @@ public class StickerDisplayController : PineGameObject
 		else
         {
 			//  Make visible
-            if (this.StickerID.SetID == newStickerID.SetID)
+            if (_ShowCoroutine == null && this.StickerID.SetID == newStickerID.SetID)
             {
                 this.StickerID = newStickerID;
 
@@ -191,6 +191,8 @@ public class StickerDisplayController : PineGameObject
 		{
 			this.ShowSticker();
 		}
+
+		_ShowCoroutine = null;
 	}
 
 	void ShowSticker(bool isAnim = true)
