@@ -313,5 +313,7 @@ public class StickerGUIController : PineGameObject
         HorizontalScrollSnap_GC = horizonSnapGO.AddComponent<HorizontalScrollSnap>();
 		// PageStep must be reapplied because the new component does not keep the old settings.
 		HorizontalScrollSnap_GC.PageStep = 200;
+		PagingController.ClearPages();
+		this.PagingController.Initialize(this.HorizontalScrollSnap_GC, this.StickerGroups.Count);
     }
 }
