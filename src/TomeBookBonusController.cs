@@ -450,6 +450,7 @@ public class TomeBookBonusController : PineGameObject
             LeanTween.scale(go, OriginDisplayTomeBookLocalScale * 1.2f, animTime).setEase(LeanTweenType.linear).setLoopPingPong(-1);
             // Simulate with time 0 and restart true resets the particle system before it plays.
             effect.Simulate(0, true);
+            effect.Play(true);
         }
         else
         {
