@@ -58,6 +58,7 @@ public class TutorialGameplayController : PineGameObject {
 
     //Private properties===========
     private int _CurrentStep = -1;
+    private Coroutine _TutHandCoroutine;
     /// <summary>
     /// Set by the first click in Update or by the three-second timeout in ShowTutorial, whichever
     /// comes first.
@@ -224,13 +225,15 @@ public class TutorialGameplayController : PineGameObject {
 
     public void PlayTutHandAndHighlight() {
         IsTutHighlightCardPlaying = true;
-        StartCoroutine(PlayTutHandAndHighlighCoroutine());
+        _TutHandCoroutine = StartCoroutine(PlayTutHandAndHighlighCoroutine());
     }
 
     public void StopTutHandAndHighlight() {
-        // StopCoroutine is given a new enumerator instance, not the running one, so the loop
-        // started by PlayTutHandAndHighlight keeps running.
-        StopCoroutine(PlayTutHandAndHighlighCoroutine());
+        // Stops the loop started by PlayTutHandAndHighlight through its stored handle.
+        if(_TutHandCoroutine != null) {
+            StopCoroutine(_TutHandCoroutine);
+            _TutHandCoroutine = null;
+        }
         GUIController.Instance.DisplayHighlightCardTutorial(false);
         GUIController.Instance.DisplayTutHandAnimation(false);
         IsTutHighlightCardPlaying = false;
