@@ -20,7 +20,7 @@ public class TutorialGameplayGUIController : PineGameObject {
         base.Awake();
         // Registered once so that when the poke animation ends, the queen chains into the
         // call-fighting animation.
-        QueenSkeleton.AnimationState.End += OnQueenAnimationEnd;
+        QueenSkeleton.AnimationState.Complete += OnQueenAnimationEnd;
 
         Color alphaColor = Color.white;
         alphaColor.a = 0;
