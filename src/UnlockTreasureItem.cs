@@ -120,6 +120,7 @@ public class UnlockTreasureItem : PineGameObject {
 		for (int i = 0; i < maxCount; i++) {
 			// The second argument also applies this to child particle systems.
 			EffectList [i].Simulate (0f, true);
+			EffectList [i].Play (true);
 		}
 	}
 
@@ -133,6 +134,7 @@ public class UnlockTreasureItem : PineGameObject {
 	public void DisplayFirework (bool isDisplay, ParticleSystemStopBehavior stopBehaviour) {
 		if (isDisplay) {
 			FireworkEffect.Simulate (0f, true);
+			FireworkEffect.Play (true);
 		} else {
 			FireworkEffect.Stop (true, stopBehaviour);
 		}
