@@ -66,7 +66,7 @@ public class UnlockTreasureItemDialog : IDialogGUIPanel
     {
         // Remove the handler before Initialize adds it again, so reusing the dialog never leaves
         // two handlers on the skeleton.
-        TreasureSkeleton.AnimationState.End -= OnAnimationEnd;
+        TreasureSkeleton.AnimationState.Complete -= OnAnimationEnd;
         TreasureSkeleton.color = Color.white;
 
 
@@ -118,7 +118,7 @@ public class UnlockTreasureItemDialog : IDialogGUIPanel
         TreasureSkeleton.skeletonDataAsset = skeletonDataAsset;
         TreasureSkeleton.material = material;
         TreasureSkeleton.Initialize(true);
-        TreasureSkeleton.AnimationState.End += OnAnimationEnd;
+        TreasureSkeleton.AnimationState.Complete += OnAnimationEnd;
         TreasureSkeleton.AnimationState.SetAnimation(0, TREASURE_IDLE, true);
         TreasureSkeleton.color = Color.white;
         TreasureDuskEffect.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
@@ -186,7 +186,7 @@ public class UnlockTreasureItemDialog : IDialogGUIPanel
         yield return new WaitForSeconds(0.5f);
         TreasureSkeleton.AnimationState.SetAnimation(0, TREASURE_OPEN, false);
         yield return new WaitForSeconds(0.6f);
-        TreasureDuskEffect.Simulate(0, true);
+        TreasureDuskEffect.Play(true);
 
         var itemCount = _RewardItemList.Length;
 
