@@ -15,7 +15,7 @@ public class UpgradeObject
     public void AssignValues(int level, float cooldown, int energyUpgrade)
     {
         Level = level;
-        CooldownUpgrade += cooldown;
+        CooldownUpgrade = (CooldownUpgrade < 0f ? 0f : CooldownUpgrade) + cooldown;
         EnergyUpgrade = energyUpgrade;
     }
 

@@ -83,10 +83,16 @@ public class BattleTests : EngineTest
         int cost = home.UpgradeManager.EnergyUpgrade;
         for (int i = 0; i < 60 && !(upgrade.UpgradeBtn.interactable && upgrade.UpgradeReadyPnl.gameObject.activeSelf); i++) Engine.Run(1f);
         Assert.True(upgrade.UpgradeBtn.interactable);
+        // Ready for 5 s already: the next level's cooldown still starts from its full time.
+        home.UpgradeManager.SetCooldownUpgrade(-5f);
+        ServerHome().UpgradeManager.SetCooldownUpgrade(-5f);
 
         float stamina = home.StaminaManager.GetCurrentStamina();
         Press<GUIUpgrade>(button => button.OnUpgradeBtnPress());
         Engine.Run(0.5f);
+        float cooldown = DesignHelper.GetDesignOverall(2).TimeToNextUpgrade;
+        Assert.InRange(home.UpgradeManager.CooldownUpgrade, cooldown - 1f, cooldown);
+        Assert.InRange(ServerHome().UpgradeManager.CooldownUpgrade, cooldown - 1f, cooldown);
 
         Assert.Equal(2, home.Level);
         Assert.Equal(2, ServerHome().Level);
