@@ -382,15 +382,15 @@ public class GUIController : PineGameObject
         }
     }
 
-    public void UpdateUpgradeGUI(string clientID, float cooldownTime, float energyNextUpgrade, int level, bool isReadyUpgrade, bool isLackEnergy)
+    public void UpdateUpgradeGUI(string clientID, float cooldownTime, float energyNextUpgrade, int level, bool isReadyUpgrade, bool isEnoughEnergy)
     {
         if (GameManagerController.Instance.GetIsHome(clientID) && UpgradeGUI != null)
         {
-            UpgradeGUI.UpdateGUI(cooldownTime, energyNextUpgrade, level, isReadyUpgrade, isLackEnergy);
+            UpgradeGUI.UpdateGUI(cooldownTime, energyNextUpgrade, level, isReadyUpgrade, isEnoughEnergy);
 
-            // The tutorial moves to its next step only when an upgrade is ready, energy is
-            // lacking, and the second huntress step has been completed.
-            if (GAME_SETTING.GAME_MODE == GAME_MODE.TUTORIAL && isReadyUpgrade && isLackEnergy
+            // The tutorial moves to its next step only when an upgrade is ready, there is enough
+            // energy, and the second huntress step has been completed.
+            if (GAME_SETTING.GAME_MODE == GAME_MODE.TUTORIAL && isReadyUpgrade && isEnoughEnergy
                 && TutorialGameplayController.Instance.IsDoneStepSecondHuntress)
             {
                 TutorialGameplayController.Instance.ShowNextTutStep();

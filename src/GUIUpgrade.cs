@@ -64,7 +64,7 @@ public class GUIUpgrade : PineGameObject
     /// panel only on a later call. When stopped, the panel shows MAX and stays on the cooldown
     /// view.
     /// </summary>
-    public void UpdateGUI(float cooldownTime, float energyNextUpgrade, int level, bool isReadyUpgrade, bool isLackEnergy)
+    public void UpdateGUI(float cooldownTime, float energyNextUpgrade, int level, bool isReadyUpgrade, bool isEnoughEnergy)
     {
         if (_IsRunning)
         {
@@ -86,9 +86,9 @@ public class GUIUpgrade : PineGameObject
                 }
                 else
                 {
-                    // The button is interactable only when isLackEnergy is true; the disable image
+                    // The button is interactable only when isEnoughEnergy is true; the disable image
                     // is opaque otherwise and fully transparent when interactable.
-                    if (!isLackEnergy)
+                    if (!isEnoughEnergy)
                     {
                         UpgradeBtn.interactable = false;
                         UpgradeDisableImg.color = Color.white;
