@@ -1,4 +1,4 @@
-// The Photon sphere demo (job 26), standing in for its scene file: NetworkPhoton with its scene
+// The Photon sphere demo, standing in for its scene file: NetworkPhoton with its scene
 // PhotonView on its own object (where its [PunRPC] methods are), the sphere prefab, the arrow keys
 // (`press DemoKeyboard.Tap RightArrow`) and a log of the spheres this player sees. Load it with
 // `--scene NetworkPhoton` (or the command `scene NetworkPhoton`) in two processes.

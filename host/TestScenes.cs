@@ -1,4 +1,4 @@
-// The test scenes (job 36), standing in for their scene files: roots, the values the scene files
+// The test scenes, standing in for their scene files: roots, the values the scene files
 // held (positions, radii, masses, sunshine positions), prefab references, and a TestSceneLog that
 // writes what the scene's code computes. Load one with the host command `scene <name>`.
 using System;

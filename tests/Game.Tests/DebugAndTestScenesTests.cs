@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The Menu's debug win/lose panel (job 35) on the saved profile, and the circle physics test
-/// scene (job 36), both as the host registers them.
+/// The Menu's debug win/lose panel on the saved profile, and the circle physics test
+/// scene, both as the host registers them.
 /// </summary>
 public class DebugAndTestScenesTests : EngineTest
 {

@@ -30,7 +30,7 @@ public class MenuJobsTests : EngineTest
 
     #region Jobs
     [Fact]
-    public void Job3_GuestLoginSignsInAnonymouslyAndSavesTheNameAndMethod()
+    public void GuestLoginSignsInAnonymouslyAndSavesTheNameAndMethod()
     {
         MenuController menu = Menu();
         menu.MenuGUI.GetTabStartBattleGUI().OnBtnAvatarInfoTouch();
@@ -56,7 +56,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job5_DecksAreEditedByDragAndDropSwitchedAndTheActiveOneGoesToBattle()
+    public void DecksAreEditedByDragAndDropSwitchedAndTheActiveOneGoesToBattle()
     {
         MenuController menu = Menu();
         CardTabGUIController cards = OpenTab<CardTabGUIController>(menu, TAB_GUI.CARDS);
@@ -99,7 +99,7 @@ public class MenuJobsTests : EngineTest
     [Theory]
     [InlineData(-1)]
     [InlineData(0)]
-    public void Job6_LockedCardIsUnlockedWithGemsOnlyWhenTheyCoverItsPrice(int gemsOverPrice)
+    public void LockedCardIsUnlockedWithGemsOnlyWhenTheyCoverItsPrice(int gemsOverPrice)
     {
         int price = 0;
         MenuController menu = Menu(edit: player =>
@@ -132,7 +132,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job7_CardDetailsPlayTheUnitsReviewClipAndTheGoldenSkinChosenIsSaved()
+    public void CardDetailsPlayTheUnitsReviewClipAndTheGoldenSkinChosenIsSaved()
     {
         MenuController menu = Menu(gems: 1000);
         ShopAvatarSlot golden = OpenTab<ShopTabGUI>(menu, TAB_GUI.SHOP).GetComponentsInChildren<ShopAvatarSlot>()
@@ -158,7 +158,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job7_ASummonersDetailsPlayItsOwnReviewClip()
+    public void ASummonersDetailsPlayItsOwnReviewClip()
     {
         MenuController menu = Menu();
         DialogController dialogs = menu.MenuGUI.DialogPnl;
@@ -173,7 +173,7 @@ public class MenuJobsTests : EngineTest
     [Theory]
     [InlineData(2000)]
     [InlineData(0)]
-    public void Job8_EachKindOfShopItemIsBoughtWithGemsAndRefusedWithoutThem(int gems)
+    public void EachKindOfShopItemIsBoughtWithGemsAndRefusedWithoutThem(int gems)
     {
         MenuController menu = Menu(gems: gems);
         ShopTabGUI shop = OpenTab<ShopTabGUI>(menu, TAB_GUI.SHOP);
@@ -210,7 +210,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job9_GemPacksAreNotPaidByTheStoreAndOnlyAPaidAnswerCreditsGems()
+    public void GemPacksAreNotPaidByTheStoreAndOnlyAPaidAnswerCreditsGems()
     {
         MenuController menu = Menu();
         ShopPremiumItemSlot pack = OpenTab<ShopTabGUI>(menu, TAB_GUI.SHOP).GetComponentsInChildren<ShopPremiumItemSlot>()[0];
@@ -228,7 +228,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job10_MapIsBoughtInItsDialogWhenAffordableAndChosenBySwipingTheMapPages()
+    public void MapIsBoughtInItsDialogWhenAffordableAndChosenBySwipingTheMapPages()
     {
         MenuController menu = Menu(edit: player => player.PlayerDataFile.Money = DesignHelper.GetDesignMapMoney(MINI_MAP.ICE));
         DialogController dialogs = menu.MenuGUI.DialogPnl;
@@ -265,7 +265,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job11_TomeBooksChosenForTheNextBattleAreKeptAndSpentWhenItStarts()
+    public void TomeBooksChosenForTheNextBattleAreKeptAndSpentWhenItStarts()
     {
         MenuController menu = Menu(edit: player =>
         {
@@ -303,7 +303,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job12_DueDailyRewardIsClaimedAndTheDialogCountsDownToTheNextOne()
+    public void DueDailyRewardIsClaimedAndTheDialogCountsDownToTheNextOne()
     {
         MenuController menu = Menu(edit: player => player.PlayerDataFile.DailyDateDayBeginTimeData = DateTime.UtcNow.AddHours(-30));
         Engine.Run(2f);
@@ -331,7 +331,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job13_TournamentTabCountsDownToTheWeekendWindowAndSwitchesItsViews()
+    public void TournamentTabCountsDownToTheWeekendWindowAndSwitchesItsViews()
     {
         MenuController menu = Menu();
         TournamentTabGUI tournament = OpenTab<TournamentTabGUI>(menu, TAB_GUI.TOURNAMENT);
@@ -363,7 +363,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job14_SpendingGemsFillsAnAchievementWhoseClaimPaysGemsAndRaisesItsLevel()
+    public void SpendingGemsFillsAnAchievementWhoseClaimPaysGemsAndRaisesItsLevel()
     {
         MenuController menu = Menu(gems: 500);
         OpenTab<ShopTabGUI>(menu, TAB_GUI.SHOP).GetComponentsInChildren<ShopMapItemSlot>()[0].OnTriggerEvent();
@@ -387,7 +387,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job15_BattleHistoryListsTheSavedBattlesNewestFirstEachWithItsReplay()
+    public void BattleHistoryListsTheSavedBattlesNewestFirstEachWithItsReplay()
     {
         MenuController menu = Menu(edit: player =>
         {
@@ -411,7 +411,7 @@ public class MenuJobsTests : EngineTest
     }
 
     [Fact]
-    public void Job17_SettingsMuteSoundAndMusicForGoodAndTheProfileShowsThePlayer()
+    public void SettingsMuteSoundAndMusicForGoodAndTheProfileShowsThePlayer()
     {
         MenuController menu = Menu();
         AudioSource music = AudioController.Instance.MusicSource;
@@ -454,7 +454,7 @@ public class MenuJobsTests : EngineTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void Job32_RemoteConfigValuesInUseAreTheServersOrElseTheDefaults(bool hasServerValues)
+    public void RemoteConfigValuesInUseAreTheServersOrElseTheDefaults(bool hasServerValues)
     {
         if (hasServerValues)
         {

@@ -8,8 +8,7 @@ using static MenuDriver;
 
 /// <summary>
 /// The Menu scene as the host registers it, run on the engine loop with a temporary save folder:
-/// the profile (job 2), the tabs (job 4), the pending battle bonus (job 22) and the version check
-/// (job 30).
+/// the profile, the tabs, the pending battle bonus and the version check.
 /// </summary>
 public class MenuTests : EngineTest
 {
@@ -19,7 +18,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job2_ProfileIsCreatedSavedAndFoundAgainOnTheNextStart()
+    public void ProfileIsCreatedSavedAndFoundAgainOnTheNextStart()
     {
         MenuController menu = StartMenu();
         SavedPlayerData profile = menu.PlayerData_GC.PlayerDataFile;
@@ -40,7 +39,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job4_TabsOpenAndClose()
+    public void TabsOpenAndClose()
     {
         MenuController menu = StartMenuPastTutorial();
         Assert.Equal(GAME_MODE.OFFLINE, GAME_SETTING.GAME_MODE);
@@ -60,7 +59,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job22_PendingBattleBonusIsCountedUpWithLevelUpAndNewCards()
+    public void PendingBattleBonusIsCountedUpWithLevelUpAndNewCards()
     {
         MenuController menu = StartMenuPastTutorial();
         SavedPlayerData profile = menu.PlayerData_GC.PlayerDataFile;
@@ -96,7 +95,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job30_NewerRemoteVersionShowsTheUpdateDialogWhoseButtonOpensTheStore()
+    public void NewerRemoteVersionShowsTheUpdateDialogWhoseButtonOpensTheStore()
     {
         string config = Path.Combine(SaveFolder, "remote-config.json");
         File.WriteAllText(config, "{ \"GameVersion\": " + (GAME_SETTING.LASTEST_VERSION + 1) + ", \"GameUrlUpdate\": \"https://store.example/update\" }");

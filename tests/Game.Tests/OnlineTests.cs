@@ -44,7 +44,7 @@ public class OnlineTests : EngineTest
 
     #region Jobs
     [Fact]
-    public void Job23_StickersAreShownSavedAndExchangedInBattle()
+    public void StickersAreShownSavedAndExchangedInBattle()
     {
         StartOnlineBattle(thisPlayerFirst: true);
 
@@ -71,7 +71,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void Job24_TwoPlayersMeetThePingDecidesTheHostAndBothSeeTheSameWinner()
+    public void TwoPlayersMeetThePingDecidesTheHostAndBothSeeTheSameWinner()
     {
         StartOnlineBattle(thisPlayerFirst: true);
         GameManagerController game = GameManagerController.Instance;
@@ -119,7 +119,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void Job25_WhenTheHostIsGoneTheClientRebuildsTheHostAndPlaysOn()
+    public void WhenTheHostIsGoneTheClientRebuildsTheHostAndPlaysOn()
     {
         StartOnlineBattle(thisPlayerFirst: false);
         GameManagerController game = GameManagerController.Instance;
@@ -176,7 +176,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void Job26_TheSphereDemoShowsBothPlayersSpheresAndTheirMoves()
+    public void TheSphereDemoShowsBothPlayersSpheresAndTheirMoves()
     {
         Engine.LoadScene(OnlineScenes.SPHERE_DEMO);
         for (int i = 0; i < 30 * 10 && !PhotonNetwork.inRoom; i++) Engine.Step();
@@ -205,7 +205,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void Job31_WithoutSignInOrConnectionTheDialogsOfferARetryThatChecksTheSignInAgain()
+    public void WithoutSignInOrConnectionTheDialogsOfferARetryThatChecksTheSignInAgain()
     {
         // No signed-in user: the online button opens the lost-connection dialog, no search starts.
         PrepareProfile(SaveFolder, signIn: false);
@@ -250,7 +250,7 @@ public class OnlineTests : EngineTest
     }
 
     [Fact]
-    public void Job34_GoingToTheBackgroundWhileSearchingCancelsTheSearch()
+    public void GoingToTheBackgroundWhileSearchingCancelsTheSearch()
     {
         PrepareProfile(SaveFolder);
         MenuController menu = MenuDriver.StartMenu();

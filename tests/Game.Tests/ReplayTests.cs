@@ -7,7 +7,7 @@ using Xunit;
 using static BattleDriver;
 
 /// <summary>
-/// Battle history and replay (jobs 15 and 27): a battle played from the menu is listed in the
+/// Battle history and replay: a battle played from the menu is listed in the
 /// history; its Watch button replays it in ReplayScene from the record, with pause and x2, shows
 /// the statistics, replays again, and closes back to the menu with the history open.
 /// </summary>

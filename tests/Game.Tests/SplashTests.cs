@@ -2,12 +2,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 1: the program's start, as the host registers it.
+/// The program's start, as the host registers it.
 /// </summary>
 public class SplashTests : EngineTest
 {
     [Fact]
-    public void Job1_SplashPlaysItsPhasesLoadsTheMenuAndDestroysItself()
+    public void SplashPlaysItsPhasesLoadsTheMenuAndDestroysItself()
     {
         Scenes.Register();
         MenuScenes.Register();

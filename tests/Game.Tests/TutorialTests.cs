@@ -6,8 +6,8 @@ using static MenuDriver;
 
 /// <summary>
 /// A new player's way through both tutorials on the engine loop, from a fresh save folder: the menu
-/// tutorial (job 28) passed by pressing what each step highlights, then the gameplay tutorial (job
-/// 29) that the menu's offline button leads to, played to its win and back to the menu; a second
+/// tutorial passed by pressing what each step highlights, then the gameplay tutorial that the
+/// menu's offline button leads to, played to its win and back to the menu; a second
 /// start repeats neither.
 /// </summary>
 public class TutorialTests : EngineTest
@@ -22,7 +22,7 @@ public class TutorialTests : EngineTest
     }
 
     [Fact]
-    public void Job28_MenuTutorialIsPassedByPressingWhatEachStepHighlights()
+    public void MenuTutorialIsPassedByPressingWhatEachStepHighlights()
     {
         MenuController menu = StartMenu(2f);
         Assert.Equal(GAME_MODE.TUTORIAL, GAME_SETTING.GAME_MODE);
@@ -51,7 +51,7 @@ public class TutorialTests : EngineTest
     }
 
     [Fact]
-    public void Job29_GameplayTutorialIsPlayedToItsWinAndTheMenuComesBackOutOfTutorial()
+    public void GameplayTutorialIsPlayedToItsWinAndTheMenuComesBackOutOfTutorial()
     {
         StartMenu(2f);
         PassMenuTutorial();
