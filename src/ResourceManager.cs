@@ -887,7 +887,7 @@ public class ResourceManager : PineGameObject
 		if (skin == SOLDIER_SKIN_TYPE.GOLDEN) {
 			folderAffix = GAME_PATH.SOLDIER_GOLDEN_DATA_FOLDER_AFFIX;
 		} else if (skin == SOLDIER_SKIN_TYPE.ULTIMATE) {
-			folderAffix = GAME_PATH.SOLDIER_UNDEAD_DATA_FOLDER_PATH;
+			folderAffix = GAME_PATH.SOLDEIR_ULTIMATE_DATA_FOLDER_AFFIX;
 		}
 		return folderAffix;
 	}

@@ -154,6 +154,11 @@ public class MenuJobsTests : EngineTest
         Engine.Run(2f);
         Assert.Equal(SOLDIER_SKIN_TYPE.GOLDEN, clip.SoldierSkinType);
         Assert.Contains(Saved().EquippedSkinTypes, kind => kind.SoldierClass == SOLDIER_CLASS.SWORDMAN && kind.SoldierSkinType == SOLDIER_SKIN_TYPE.GOLDEN);
+
+        // Each skin's art stands in the class folder with that skin's affix.
+        string skeletonPath = null, materialPath = null;
+        menu.Resource_GC.GetSoldierSpineDataAssets(SOLDIER_RACE.HUMAN, SOLDIER_CLASS.SWORDMAN, false, SOLDIER_SKIN_TYPE.ULTIMATE, ref skeletonPath, ref materialPath);
+        Assert.StartsWith("Spines/Chars/Human/Swordman_Ultimate/", skeletonPath);
         AssertNoScriptErrors();
     }
 
